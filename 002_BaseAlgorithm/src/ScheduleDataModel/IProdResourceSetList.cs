@@ -1,0 +1,11 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace ScheduleDataModel
+{
+    [ComImport, Guid("9FC52ABC-7D0E-4355-91F1-456151C652EE")]
+    public interface IProdResourceSetList
+    {
+    }
+}

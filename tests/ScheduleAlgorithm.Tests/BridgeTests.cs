@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using ScheduleAlgorithmBridge;
+using Xunit;
+
+namespace ScheduleAlgorithm.Tests
+{
+    public class BridgeTests
+    {
+        private readonly BridgeClass bridge = new BridgeClass();
+
+        [Fact]
+        public void TestCommunicationAnswers()
+        {
+            Assert.Equal("Test Comm OK.", bridge.TestCommunication("engine"));
+            Assert.Equal("Test Comm OK.", bridge.TestCommunication2("engine"));
+        }
+
+        [Fact]
+        public void IsAlgorithmRefusesANameThatLeavesTheSearchDirectory()
+        {
+            string dir = TempDir("IUP");
+            ArgumentException e = Assert.Throws<ArgumentException>(() => bridge.IsAlgorithm(dir, "..\\Other"));
+            Assert.Equal("AlgorithmName", e.ParamName);
+        }
+
+        [Fact]
+        public void GetAlgorithmListListsOnlyAlgorithmsOfAnIupFolder()
+        {
+            string iup = TempDir("IUP");
+            File.Copy(typeof(BridgeClass).Assembly.Location, Path.Combine(iup, "ScheduleAlgorithmBridge.dll"));
+            Assert.Equal("", bridge.GetAlgorithmList(iup));
+
+            string plain = TempDir("plain");
+            File.Copy(typeof(BridgeClass).Assembly.Location, Path.Combine(plain, "ScheduleAlgorithmBridge.dll"));
+            Assert.Equal("", bridge.GetAlgorithmList(plain));
+        }
+
+        internal static string TempDir(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "bridge-" + Guid.NewGuid().ToString("N"), name);
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+}
