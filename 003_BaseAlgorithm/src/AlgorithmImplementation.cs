@@ -234,10 +234,10 @@ namespace BaseAlgorithm
                     Utility.PlanMaintenanceOfOutOfLifetimeOfProdResource = Utils.GetOptionValue(ScheduleOptionList, "OmruBitenKaynaginBakimPlaniYapilsin", true);
                     Utility.SetupTimePolicy = Utility.ParseEnum<ESetupTimePolicy>(Utils.GetOptionValue(ScheduleOptionList, "HazirlikSuresi", "H"));
                     Utility.ProdResourcePolicy = Utility.ParseEnum<EProdResourcePolicy>(Utils.GetOptionValue(ScheduleOptionList, "Kaynaklar", "H"));
-                    // Any resource policy other than kaNone turns on resource control, and
+                    // Any resource policy other than H turns on resource control, and
                     // SelectJustProdResourcesRemainingLifetimeEnoughToSchedule depends on this
                     // flag.
-                    Utility.ProdResourceControl = Utility.ProdResourcePolicy != EProdResourcePolicy.kaNone;
+                    Utility.ProdResourceControl = Utility.ProdResourcePolicy != EProdResourcePolicy.H;
                     Utility.LotValuePolicy = Utility.ParseEnum<ELotValuePolicy>(Utils.GetOptionValue(ScheduleOptionList, "GecisMiktariPolitikasi", "lvDisable"));
                     Utility.JobSplittingPolicy = Utility.ParseEnum<EJobSplittingPolicy>(Utils.GetOptionValue(ScheduleOptionList, "IsBolmePolitikasi", "jsDisable"));
                     Utility.InventoryOnhandControl = Utils.GetOptionValue(ScheduleOptionList, "StokBakiyeleriDikkateAlinsin", true);
@@ -440,13 +440,14 @@ namespace BaseAlgorithm
                                                                                          sortedOprmi.OperationItem.QuantityToSchedule,
                                                                                          false,
                                                                                          MachineList,
-                                                                                         PassiveMachineAndNewAvailabledatetimeDic);
+                                                                                         PassiveMachineAndNewAvailabledatetimeDic,
+                                                                                         false);
                                             }
                                             else
                                             {
                                                 List<OperationProdResourceMachineInfo> oprmlList = sortedOprmi.PrepareSimmultaneouslyProductJobOperationList(firstAvailableMachine.OperationProdResourceMachineInfos);
                                                 firstAvailableMachine.ScheduleOperationProdResourceMachineInfoItem(oprmlList);
-                                                Utility.AfterSchedule(JobList, MachineList, PassiveMachineAndNewAvailabledatetimeDic, firstAvailableMachine, oprmlList, false);
+                                                Utility.AfterSchedule(JobList, MachineList, PassiveMachineAndNewAvailabledatetimeDic, firstAvailableMachine, oprmlList, false, false);
                                             }
 
                                             // This is marked as scheduled even though the result

@@ -617,7 +617,7 @@ namespace BaseAlgorithm
         /// pre-requirements, and any other operation against the lot values of the operation just
         /// before it in Job.OperationList.
         /// </summary>
-        public void CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(bool pIsPreReqControl, bool pAfterUnschedule)
+        public void CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(bool pIsPreReqControl = false, bool pAfterUnschedule = false)
         {
             try
             {

@@ -64,7 +64,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("İşin makine üzerine hangi zamanlara yerleşeceğinin bulunmasından sonra başlangıç zamanı, tamamlanma zamanı, gecikme zamanı, kaynak değişim gibi özelliklerinin bulunması sırasında hata", "PrepareProperties", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("İşin makine üzerine hangi zamanlara yerleşeceğinin bulunmasından sonra başlangıç zamanı, tamamlanma zamanı, gecikme zamanı, kaynak değişim gibi özelliklerinin bulunması sırasında hata", "PrepareProperties", ex);
             }
         }
 
@@ -105,7 +105,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Kaynak değişimi olup olmadığı kontrolu sırasında hata", "CheckProdResourceChangeAt", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Kaynak değişimi olup olmadığı kontrolu sırasında hata", "CheckProdResourceChangeAt", ex);
             }
             finally
             {
@@ -256,7 +256,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Çizelgeleme için seçilen " + Job.ProductionOrder.Number + " işemri numaralı " + OperationItem.OperationItem.Code + " operasyonun kaynakları ile eşzamanlı üretilebilecek başka bir ürünlerin bulunması sırasında hata", "PrepareSimmultaneouslyProductJobOperationList", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Çizelgeleme için seçilen " + Job.ProductionOrder.Number + " işemri numaralı " + OperationItem.OperationItem.Code + " operasyonun kaynakları ile eşzamanlı üretilebilecek başka bir ürünlerin bulunması sırasında hata", "PrepareSimmultaneouslyProductJobOperationList", ex);
             }
             finally
             {
@@ -310,7 +310,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Bir işin kullanılacak kaynağından dolayı başlayabileceği en erken zamanı hesaplama işleminde hata", "DoPreProcessOfOprmis", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Bir işin kullanılacak kaynağından dolayı başlayabileceği en erken zamanı hesaplama işleminde hata", "DoPreProcessOfOprmis", ex);
             }
             finally
             {
@@ -338,7 +338,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Geçiş miktarlarının otomatik hesaplanması sırasında hata", "GetAutoStartTimeForLotValues", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Geçiş miktarlarının otomatik hesaplanması sırasında hata", "GetAutoStartTimeForLotValues", ex);
             }
         }
 
@@ -393,7 +393,7 @@ namespace BaseAlgorithm
                                                 {
                                                     // Running out of earlier slots lands in the inner
                                                     // catch below, which only records a warning.
-                                                    throw new Dorlevel.Schedule.BaseAlgorithmException("Makine için " + tmpStartTime.ToString() + " tarihi öncesinde uygun zaman bulunamadı", "CompressAvailableTimeAndFindNewStartTime");
+                                                    throw new Netsis.Schedule.BaseAlgorithmException("Makine için " + tmpStartTime.ToString() + " tarihi öncesinde uygun zaman bulunamadı", "CompressAvailableTimeAndFindNewStartTime");
                                                 }
                                             }
                                             else if (Utils.CompareValue(remaningSetupTime, runTime, Utils.cnsCompareMillisecondsEpsilonValue) == 0)
@@ -414,18 +414,18 @@ namespace BaseAlgorithm
                                 }
                                 else
                                 {
-                                    throw new Dorlevel.Schedule.BaseAlgorithmException("Makine için " + t2.ToString() + " tarihi öncesinde uygun zaman bulunamadı", "CompressAvailableTimeAndFindNewStartTime");
+                                    throw new Netsis.Schedule.BaseAlgorithmException("Makine için " + t2.ToString() + " tarihi öncesinde uygun zaman bulunamadı", "CompressAvailableTimeAndFindNewStartTime");
                                 }
                             }
                             catch (Exception ex)
                             {
-                                Utility.ErrorList.Add(new Dorlevel.Schedule.BaseAlgorithmWarnings("Makine için " + t2.ToString() + " tarihi öncesinde uygun zaman bulunması işleminde hata", "CompressAvailableTimeAndFindNewStartTime", ex));
+                                Utility.ErrorList.Add(new Netsis.Schedule.BaseAlgorithmWarnings("Makine için " + t2.ToString() + " tarihi öncesinde uygun zaman bulunması işleminde hata", "CompressAvailableTimeAndFindNewStartTime", ex));
                                 return t2;
                             }
                         }
                         else
                         {
-                            throw new Dorlevel.Schedule.BaseAlgorithmException(this.MachineItem.Machine.MachineInfo.Code + " makinesinin uygun zamanlar listesinin bulunması işleminde hata", "CompressAvailableTimeAndFindNewStartTime");
+                            throw new Netsis.Schedule.BaseAlgorithmException(this.MachineItem.Machine.MachineInfo.Code + " makinesinin uygun zamanlar listesinin bulunması işleminde hata", "CompressAvailableTimeAndFindNewStartTime");
                         }
                     }
                     else
@@ -433,12 +433,12 @@ namespace BaseAlgorithm
                 }
                 else
                 {
-                    throw new Dorlevel.Schedule.BaseAlgorithmException("İş makineye geçici olarak yerleştirilemedi", "CompressAvailableTimeAndFindNewStartTime");
+                    throw new Netsis.Schedule.BaseAlgorithmException("İş makineye geçici olarak yerleştirilemedi", "CompressAvailableTimeAndFindNewStartTime");
                 }
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Geçiş miktarlarının otomatik hesaplanması sırasında hata", "CompressAvailableTimeAndFindNewStartTime", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Geçiş miktarlarının otomatik hesaplanması sırasında hata", "CompressAvailableTimeAndFindNewStartTime", ex);
             }
         }
 
@@ -505,7 +505,7 @@ namespace BaseAlgorithm
                 {
                     // Finding no common free time for the machine and resources after the base
                     // time is fatal.
-                    throw new Dorlevel.Schedule.BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı", "CalculateSetupTimeAndFindAvailableTimes");
+                    throw new Netsis.Schedule.BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı", "CalculateSetupTimeAndFindAvailableTimes");
                 }
             }
             #endregion setup
@@ -673,7 +673,7 @@ namespace BaseAlgorithm
                             }
                             else
                             {
-                                throw new Dorlevel.Schedule.BaseAlgorithmException("İş için planlanması gereken " + remainingQuantity.ToString() + " adet miktar olduğu halde " + producibleQuantity + " adetlik iş parçacığının işlem süresi 0 olarak hesaplanmıştır", "FindCandidateJobUsageAndAvailableTimesForSingleMachine");
+                                throw new Netsis.Schedule.BaseAlgorithmException("İş için planlanması gereken " + remainingQuantity.ToString() + " adet miktar olduğu halde " + producibleQuantity + " adetlik iş parçacığının işlem süresi 0 olarak hesaplanmıştır", "FindCandidateJobUsageAndAvailableTimesForSingleMachine");
                             }
                         }
 
@@ -822,11 +822,11 @@ namespace BaseAlgorithm
             {
                 if (candidateUsage)
                 {
-                    throw new Dorlevel.Schedule.BaseAlgorithmException("Operasyonun makineye yerleştirilmesi ve hangi aday ön ihtiyaçları kullanacağının bulunması işleminde hata", "FindCandidateJobUsageAndAvailableTimesForSingleMachine", ex);
+                    throw new Netsis.Schedule.BaseAlgorithmException("Operasyonun makineye yerleştirilmesi ve hangi aday ön ihtiyaçları kullanacağının bulunması işleminde hata", "FindCandidateJobUsageAndAvailableTimesForSingleMachine", ex);
                 }
                 else
                 {
-                    throw new Dorlevel.Schedule.BaseAlgorithmException("Operasyonun makineye yerleştirilmesi işleminde hata", "FindCandidateJobUsageAndAvailableTimesForSingleMachine", ex);
+                    throw new Netsis.Schedule.BaseAlgorithmException("Operasyonun makineye yerleştirilmesi işleminde hata", "FindCandidateJobUsageAndAvailableTimesForSingleMachine", ex);
                 }
             }
             finally

@@ -1,4 +1,4 @@
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 using ScheduleDataModel;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ namespace BaseAlgorithm
     using System.Collections.Generic;
     using System.Linq;
     using ScheduleDataModel;
-    using Dorlevel.Schedule;
+    using Netsis.Schedule;
 
     public partial class OperationProdResourceMachineInfo
     {

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 using ScheduleDataModel;
-using SolutionSet;
 
 namespace BaseAlgorithm
 {
@@ -317,7 +316,7 @@ namespace BaseAlgorithm
                                             // for the next operation. Unlike the last-operation
                                             // branch, no prerequisite filter is applied, and the
                                             // earliest MinStartTime wins.
-                                            if (String.Compare(m.SampleMachine.WorkCenterCode, wc.Code) == 0)
+                                            if (String.Compare(m.SampleMachine.WorkCenter.Code, wc.Code) == 0)
                                             {
                                                 List<OperationProdResourceMachineInfo> oprmiList2 = m.OperationProdResourceMachineInfos.Where(x => x.OperationItem == nextOperation).ToList();
                                                 if (oprmiList2.Count > 0)

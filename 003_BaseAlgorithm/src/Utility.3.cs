@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 using System.Windows.Forms;
 using ScheduleDataModel;
 
@@ -35,7 +35,7 @@ namespace BaseAlgorithm
                                 // as one already checked in this pass copies that entry's result
                                 // instead of recomputing it. This happens only when automatic lot
                                 // size control is off.
-                                OperationProdResourceMachineInfo sibling = controlledOprmiList.FirstOrDefault(x => x.AvailableMachine == oprmi.AvailableMachine && x.OperationItem == oprmi.OperationItem && x.OperationProdResourceInfo == oprmi.OperationProdResourceInfo);
+                                OperationProdResourceMachineInfo sibling = controlledOprmiList.FirstOrDefault(x => x.AvailableMachine == oprmi.AvailableMachine && x.OperationItem == oprmi.OperationItem && x.ProdResourceItems.SequenceEqual(oprmi.ProdResourceItems));
                                 if (sibling != null && !Utils.canLotSizeControlAuto(LotValuePolicy))
                                 {
                                     //sibling var ise ve çoklu otomatik kontrol null ise sibling ın statüsünü alabilirsin
@@ -64,7 +64,7 @@ namespace BaseAlgorithm
                         // ToList takes a snapshot because matching entries are removed from the
                         // same list that is being queried. The foreach over that list has already
                         // been left by the exception.
-                        foreach (OperationProdResourceMachineInfo removeOprmi in OperationProdResourceMachineInfos.Where(x =>  ((x.Job == e.Job && x.Operation == e.Operation && x.OperationProdResourceInfo == e.OperationProdResourceInfo) || e.OperationProdResourceMachineInfoList.Contains(x))).ToList())
+                        foreach (OperationProdResourceMachineInfo removeOprmi in OperationProdResourceMachineInfos.Where(x =>  x.Job.ProductionOrder.Number == e.ProdOrdeNumber && x.Operation.Code == e.OperationCode).ToList())
                         {
                             // Entries are dropped from both machine lists and from the input list
                             // so that the next pass no longer sees them.
@@ -445,8 +445,8 @@ namespace BaseAlgorithm
             if (muMachine != null)
             {
                 // ToList takes a snapshot before entries are removed from the same collection.
-                // Entries are matched by both job and operation.
-                foreach (OperationProdResourceMachineInfo oprmi in muMachine.OperationProdResourceMachineInfos.Where(x => (x.Job == operation.Job && x.Operation == operation)).ToList())
+                // Entries are matched by their operation.
+                foreach (OperationProdResourceMachineInfo oprmi in muMachine.OperationProdResourceMachineInfos.Where(x => (x.OperationItem == operation)).ToList())
                 {
                     // The entry is removed from the fixed, candidate and scheduled lists alike, so
                     // no list keeps a stale reference.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ScheduleDataModel;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 
 namespace BaseAlgorithm
 {

@@ -6,9 +6,8 @@ using System.Linq;
 using ScheduleDataModel;
 using System.Windows.Forms;
 #if !QUADMIND
-using Dorlevel.Core.BusinessLogic;
 #endif
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 
 namespace BaseAlgorithm
 {
@@ -42,7 +41,7 @@ namespace BaseAlgorithm
                                 {
                                     KeyValuePair<Machine, DateTime> machineNAD = tmpNewAvailabledatetimeDic.First();
 
-                                    List<Utility.CandidateUsageClass> UsageClassList = Utility.GetLotValueList(prevOprmi.ScheduleData, prevOprmi.Job.JobItem, prevOprmi.Operation, prevOprmi.Job.Product, false, prevOprmi.Job.ProductionOrder.Number, mc.Code);
+                                    List<CandidateUsageClass> UsageClassList = Utility.GetLotValueList(prevOprmi.ScheduleData, prevOprmi.Job.JobItem, prevOprmi.Operation, prevOprmi.Job.Product, false, prevOprmi.Job.ProductionOrder.Number, mc.Code);
                                     if (UsageClassList != null && UsageClassList.Count > 0)
                                     {
                                         DateTime nextEndtime = UsageClassList.First().EndDate;
@@ -82,7 +81,7 @@ namespace BaseAlgorithm
                                 Machine availableMachine = MachineList.Where(x => x.code == mc.Code).Select(m => m).FirstOrDefault();
                                 if (availableMachine != null)
                                 {
-                                    List<Utility.CandidateUsageClass> UsageClassList = Utility.GetLotValueList(prevOprmi.ScheduleData, prevOprmi.Job.JobItem, prevOprmi.Operation, prevOprmi.Job.Product, false, prevOprmi.Job.ProductionOrder.Number, availableMachine.code);
+                                    List<CandidateUsageClass> UsageClassList = Utility.GetLotValueList(prevOprmi.ScheduleData, prevOprmi.Job.JobItem, prevOprmi.Operation, prevOprmi.Job.Product, false, prevOprmi.Job.ProductionOrder.Number, availableMachine.code);
                                     if (UsageClassList != null && UsageClassList.Count > 0)
                                     {
                                         DateTime nextEndtime = UsageClassList.First().EndDate;
@@ -135,19 +134,19 @@ namespace BaseAlgorithm
             {
                 Utility.ProfilerStart("AfterSchedule");
 
-                foreach (Utility.OperationProdResourceMachineInfo oprmiTmp in SimultaneouslyProductJobOperationList)
+                foreach (OperationProdResourceMachineInfo oprmiTmp in SimultaneouslyProductJobOperationList)
                     firstAvailableMachine.AddBoilerStartEndDatesList(oprmiTmp);
 
                 firstAvailableMachine.UpdateMachineAvailableTimeAfterSchedule(firstAvailableMachine.availableTime);
 
-                foreach (Utility.OperationProdResourceMachineInfo oprmi in SimultaneouslyProductJobOperationList)
+                foreach (OperationProdResourceMachineInfo oprmi in SimultaneouslyProductJobOperationList)
                 {
                     if (oprmi.Operation.IsScheduled && forScheduledandNotFinished == false)
                     {
                         oprmi.CheckAddFixedJobDelayedInfo(pIsFixedJobScheduling, firstAvailableMachine);
 
                         DeleteRobotProductGroupOfScheduled(oprmi);
-                        foreach (Utility.OperationProdResourceMachineInfo oprmiTmp in oprmi.OperationItem.siblingOprmiList)
+                        foreach (OperationProdResourceMachineInfo oprmiTmp in oprmi.OperationItem.siblingOprmiList)
                         {
                             oprmiTmp.AvailableMachine.OperationProdResourceMachineInfos.Remove(oprmiTmp);
                             oprmiTmp.AvailableMachine.FixOperationProdResourceMachineInfos.Remove(oprmiTmp);
@@ -193,7 +192,7 @@ namespace BaseAlgorithm
             {
                 if (SimultaneouslyProductJobOperationList.Count > 0)
                 {
-                    Utility.OperationProdResourceMachineInfo oprmiTmp = SimultaneouslyProductJobOperationList.First();
+                    OperationProdResourceMachineInfo oprmiTmp = SimultaneouslyProductJobOperationList.First();
                     throw new BaseAlgorithmException(firstAvailableMachine.SampleMachine.MachineInfo.Code + " makinesine çizelgelenen " + oprmiTmp.Job.ProductionOrder.Number + " numaralı işemrinin " + oprmiTmp.OperationItem.OperationItem.Code + " kodlu operasyonun çizelgeleme sonucu etkilediği makine, kaynak, ön ihtiyaçlar ile ilgili güncelleme işlemleri sırasında hata", "AfterSchedule", exc);
                 }
                 else
@@ -303,7 +302,7 @@ namespace BaseAlgorithm
                     m.OperationProdResourceMachineInfos.Remove(pOprmi);
                     m.FixOperationProdResourceMachineInfos.Remove(pOprmi);
                     if (!Utility.ErrorList.Exists(x => x.ProdOrdeNumber == pOprmi.Job.ProductionOrder.Number && x.OperationCode == pOprmi.Operation.Code))
-                        Utility.ErrorList.Add(new BaseAlgorithmWarnings(pOprmi.Job.ProductionOrder.Number, pOprmi.Operation.Code, prodResName + " kaynağının ömrü yetersiz", "DoExecuteAlgorithm", new Dorlevel.Schedule.BaseAlgorithmException(prodResName + " kaynağının ömrü yetersiz", "DoExecuteAlgorithm")));
+                        Utility.ErrorList.Add(new BaseAlgorithmWarnings(pOprmi.Job.ProductionOrder.Number, pOprmi.Operation.Code, prodResName + " kaynağının ömrü yetersiz", "DoExecuteAlgorithm", new Netsis.Schedule.BaseAlgorithmException(prodResName + " kaynağının ömrü yetersiz", "DoExecuteAlgorithm")));
 
                 }
 
@@ -325,12 +324,12 @@ namespace BaseAlgorithm
                 Utility.ProfilerStart("CheckProductionResourceExpirationDate");
                 ProdResource pr = (ProdResource)Utility.prodResourceOprmiListHash[pProdResourceCode];
 
-                foreach (OperationProdResourceMachineInfo oprmiTmp in pr.OperationProdResourceMachineInfos.Where(x => x.Operation.IsScheduled == false && pr.ProductionResourceInfo.ExpirationDate > ScheduleData.ScheduleInfo.ScheduleStartDate && pr.ProductionResourceInfo.ExpirationDate < x.EndDate).ToList())
+                foreach (OperationProdResourceMachineInfo oprmiTmp in pr.OperationProdResourceMachineInfos.Where(x => x.Operation.IsScheduled == false && pr.ProductionResourceInfo.ExpirationDate > ScheduleData.ScheduleInfo.ScheduleStartDate && pr.ProductionResourceInfo.ExpirationDate < x.CompletionTime).ToList())
                     pr.OperationProdResourceMachineInfos.Remove(oprmiTmp);
 
                 foreach (Machine m in MachineList)
                 {
-                    foreach (OperationProdResourceMachineInfo oprmiTmp in m.OperationProdResourceMachineInfos.Where(x => x.ProdResourceItems.Exists(prx => prx.ProdResourceCode == pProdResourceCode && pr.ProductionResourceInfo.ExpirationDate > ScheduleData.ScheduleInfo.ScheduleStartDate && pr.ProductionResourceInfo.ExpirationDate < x.EndDate) && x.Operation.IsScheduled == false).ToList())
+                    foreach (OperationProdResourceMachineInfo oprmiTmp in m.OperationProdResourceMachineInfos.Where(x => x.ProdResourceItems.Exists(prx => prx.ProdResourceCode == pProdResourceCode && pr.ProductionResourceInfo.ExpirationDate > ScheduleData.ScheduleInfo.ScheduleStartDate && pr.ProductionResourceInfo.ExpirationDate < x.CompletionTime) && x.Operation.IsScheduled == false).ToList())
                     {
                         string prodResName = oprmiTmp.ProdResourceItems.FirstOrDefault(prx => prx.ProdResourceCode == pProdResourceCode).ProdResource.ProductionResourceInfo.Name;
                         m.OperationProdResourceMachineInfos.Remove(oprmiTmp);
@@ -484,7 +483,7 @@ namespace BaseAlgorithm
                         FindParentsOverParentsPreReq(JobList, pprl);
                     }
                 }
-                foreach (Utility.UsedDocumentRef item in oprmi.OperationItem.UsedDocumentKeyAndRefCount.Values)
+                foreach (UsedDocumentRef item in oprmi.OperationItem.UsedDocumentKeyAndRefCount.Values)
                 {
                     IParentsPreRequirementList pprl = item.Document.ParentsPreRequirementList;
                     FindParentsOverParentsPreReq(JobList, pprl);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ConsoleLogger;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 using ScheduleDataModel;
 using System.Linq;
 
@@ -161,7 +160,7 @@ namespace BaseAlgorithm
                                 // updated.
                                 if (i == oprmiList.Count - 1 || totalMinOccupancyRate >= machine.SampleMachine.MinOccupancyRate)
                                 {
-                                    var oprmiListOnMachine = oprmiList.Where(p => p.Machine == oprmi.Machine).ToList();
+                                    var oprmiListOnMachine = oprmiList.Where(p => p.MachineItem.Machine == oprmi.MachineItem.Machine).ToList();
                                     foreach (var currentOprmi in oprmiListOnMachine)
                                     {
                                         // Every candidate gets the chosen candidate's

@@ -22,12 +22,12 @@ namespace BaseAlgorithm
                 List<OperationProdResourceMachineInfo> allNotFinismedStartedUAKOperationList = new List<OperationProdResourceMachineInfo>();
                 foreach (Machine mac in MachineList)
                 {
-                    List<OperationProdResourceMachineInfo> notFinishOperationProdResourceMachineInfoOnCurrentMachine = mac.OperationProdResourceMachineInfos.Where(m => m.OperationItem.Operation.SubOperationOf == null && m.PrevOP_LastScheduledJOPRMI == null && m.PrevOP_UakInfoList.Exists(u => u.ProductionStatus == EProductionStates.Continued)).ToList();
+                    List<OperationProdResourceMachineInfo> notFinishOperationProdResourceMachineInfoOnCurrentMachine = mac.OperationProdResourceMachineInfos.Where(m => m.OperationItem.OperationItem.SubOperationOf == null && m.PrevOP_LastScheduledJOPRMI == null && m.PrevOP_UakInfoList.Exists(u => u.ProductionStatus == EProductionStates.Continued)).ToList();
                     allNotFinismedStartedUAKOperationList.AddRange(notFinishOperationProdResourceMachineInfoOnCurrentMachine);
                 }
                 // Maps each operation to its candidates grouped by machine id. It is built once
                 // and never updated, so its machine count still includes candidates removed later.
-                Dictionary<Operation, Dictionary<string, List<OperationProdResourceMachineInfo>>> allNotFinismedStartedUAKOperationDictionary = allNotFinismedStartedUAKOperationList.GroupBy(op => op.OperationItem).Select(gr => gr).ToDictionary(gr => gr.Key, gr => gr.AsEnumerable().GroupBy(kk => kk.AvailableMachine.MachineId).Select(di => di).ToDictionary(dse => dse.Key, dse => dse.ToList()));
+                Dictionary<Operation, Dictionary<string, List<OperationProdResourceMachineInfo>>> allNotFinismedStartedUAKOperationDictionary = allNotFinismedStartedUAKOperationList.GroupBy(op => op.OperationItem).Select(gr => gr).ToDictionary(gr => gr.Key, gr => gr.AsEnumerable().GroupBy(kk => kk.AvailableMachine.code).Select(di => di).ToDictionary(dse => dse.Key, dse => dse.ToList()));
 
                 // Each pass re-reads the machines because earlier passes remove handled items and
                 // so change which prerequisites are met.
@@ -36,7 +36,7 @@ namespace BaseAlgorithm
                     bool isFitTying = false;
                     foreach (Machine mac in MachineList)
                     {
-                        List<OperationProdResourceMachineInfo> notFinishOperationProdResourceMachineInfoOnCurrentMachine = mac.OperationProdResourceMachineInfos.Where(m => m.OperationItem.Operation.SubOperationOf == null && m.PrevOP_LastScheduledJOPRMI == null && m.PrevOP_UakInfoList.Exists(u => u.ProductionStatus == EProductionStates.Continued)).ToList();
+                        List<OperationProdResourceMachineInfo> notFinishOperationProdResourceMachineInfoOnCurrentMachine = mac.OperationProdResourceMachineInfos.Where(m => m.OperationItem.OperationItem.SubOperationOf == null && m.PrevOP_LastScheduledJOPRMI == null && m.PrevOP_UakInfoList.Exists(u => u.ProductionStatus == EProductionStates.Continued)).ToList();
                         foreach (OperationProdResourceMachineInfo item in notFinishOperationProdResourceMachineInfoOnCurrentMachine)
                         {
                             try
@@ -54,7 +54,7 @@ namespace BaseAlgorithm
                             }
                         }
                         // performans için burada remove ediomiyorum dictionary den çünkü gruplayıp remove edicem
-                        notFinishOperationProdResourceMachineInfoOnCurrentMachine = notFinishOperationProdResourceMachineInfoOnCurrentMachine.GroupBy(opp => opp.OperationItem.Operation).Select(gr => gr).Select(gr => gr.FirstOrDefault(pr => pr.isPreRequirementDone)).ToList();
+                        notFinishOperationProdResourceMachineInfoOnCurrentMachine = notFinishOperationProdResourceMachineInfoOnCurrentMachine.GroupBy(opp => opp.OperationItem.OperationItem).Select(gr => gr).Select(gr => gr.FirstOrDefault(pr => pr.isPreRequirementDone)).ToList();
                         foreach (OperationProdResourceMachineInfo item in notFinishOperationProdResourceMachineInfoOnCurrentMachine)
                         {
                             if (item.isPreRequirementDone)
@@ -102,7 +102,7 @@ namespace BaseAlgorithm
                                             // produces with.
                                             if (item.TardinessAsHour > 0)
                                             {
-                                                Dictionary<string, List<OperationProdResourceMachineInfo>> splittingOprmiDict = item.OperationItem.siblingOprmiList.GroupBy(s => s.AvailableMachine.MachineId).Select(g => g).ToDictionary(_ => _.Key, m => m.ToList());
+                                                Dictionary<string, List<OperationProdResourceMachineInfo>> splittingOprmiDict = item.OperationItem.siblingOprmiList.GroupBy(s => s.AvailableMachine.code).Select(g => g).ToDictionary(_ => _.Key, m => m.ToList());
                                                 SplittingToAllAlternativeScheduling(JobList, splittingOprmiDict, new List<OperationProdResourceMachineInfo>(), item.OperationItem.QuantityToSchedule, false, MachineList, null, true);
                                             }
                                             else
@@ -120,13 +120,13 @@ namespace BaseAlgorithm
                                     // on a machine, so all siblings are unscheduled and the whole
                                     // operation is rescheduled across every machine in the
                                     // dictionary with SplittingToAllAlternativeScheduling.
-                                    if (allNotFinismedStartedUAKOperationDictionary[item.OperationItem].Any(o => o.Value.Any(g => g.ScheduledOperationProdResourceMachineInfos.Any())))
+                                    if (allNotFinismedStartedUAKOperationDictionary[item.OperationItem].Any(o => o.Value.Any(g => g.AvailableMachine.ScheduledOperationProdResourceMachineInfos.Contains(g))))
                                     {
                                         foreach (var insert in item.OperationItem.siblingOprmiList)
                                         {
                                             if(insert.AvailableMachine.ScheduledOperationProdResourceMachineInfos.Contains(insert))
                                             {
-                                                insert.UnSchedule();
+                                                insert.UnSchedule(true);
                                                 insert.AfterUnSchedule(MachineList);
                                             }
                                         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 namespace BaseAlgorithm
 {
     public static partial class Utility
@@ -86,9 +85,9 @@ namespace BaseAlgorithm
                                         // kalan is the part of dividedQuantity beyond a whole
                                         // multiple of the next operation's transfer lot. For
                                         // example, 300 with a lot of 120 gives kalan 60, so 240
-                                        // stays here. Under UP_Priority kalan stays 0 and no
+                                        // stays here. With lot values disabled kalan stays 0 and no
                                         // rounding happens.
-                                        if (LotValuePolicy != ELotValuePolicy.UP_Priority)//Birim_Sure_Kucuk_Oncelikli
+                                        if (LotValuePolicy != ELotValuePolicy.lvDisable)
                                             kalan = dividedQuantity % OperationProdResourceMachineInfoItem.QuantityToNextOperation;
 
                                         // Whole earlier slots whose quantity fits inside the
@@ -295,7 +294,7 @@ namespace BaseAlgorithm
                             }
                             catch (Exception ex)
                             {
-                                throw new Dorlevel.Schedule.BaseAlgorithmException("Otomatik dağıt politikası ile alternatif tüm makinelerine bölünmesine rağmen hala gecikmeden tamamlanamaması durumundaki geciken kısmın tamamına dağıtılması işleminde hata", "SplittingAutoScheduling", ex);
+                                throw new Netsis.Schedule.BaseAlgorithmException("Otomatik dağıt politikası ile alternatif tüm makinelerine bölünmesine rağmen hala gecikmeden tamamlanamaması durumundaki geciken kısmın tamamına dağıtılması işleminde hata", "SplittingAutoScheduling", ex);
                             }
                         }
                     }
@@ -324,7 +323,7 @@ namespace BaseAlgorithm
                             }
                             else
                             {
-                                throw new Dorlevel.Schedule.BaseAlgorithmException("Çizelgelenebileceği alternatif makine bulunamamıştır", "SplittingAutoScheduling");
+                                throw new Netsis.Schedule.BaseAlgorithmException("Çizelgelenebileceği alternatif makine bulunamamıştır", "SplittingAutoScheduling");
                             }
                         }
                         else//kullanıcı otomatik dağıt tuşuna bastı hala bolecegi yer kalmıstı
@@ -336,7 +335,7 @@ namespace BaseAlgorithm
                             }
                             catch (Exception ex)
                             {
-                                throw new Dorlevel.Schedule.BaseAlgorithmException("Otomatik dağıt politikası ile alternatif tüm makinelerine bölünmesine rağmen hala gecikmeden tamamlanamaması durumundaki geciken kısmın tamamına dağıtılması işleminde hata", "SplittingAutoScheduling", ex);
+                                throw new Netsis.Schedule.BaseAlgorithmException("Otomatik dağıt politikası ile alternatif tüm makinelerine bölünmesine rağmen hala gecikmeden tamamlanamaması durumundaki geciken kısmın tamamına dağıtılması işleminde hata", "SplittingAutoScheduling", ex);
                             }
                         }
                     }
@@ -349,7 +348,7 @@ namespace BaseAlgorithm
             {
                 // The message names the item being handled when the error occurred, which may be a
                 // later sibling rather than the one passed in.
-                throw new Dorlevel.Schedule.BaseAlgorithmException(string.Format("Çizelgelenecek olarak seçilen {0} işemri numaralı işin {1} kodlu operasyonunun {2} makinesinden başlayarak otomatik dağıt opsiyonu ile çizelgelenmesi sırasında hata",
+                throw new Netsis.Schedule.BaseAlgorithmException(string.Format("Çizelgelenecek olarak seçilen {0} işemri numaralı işin {1} kodlu operasyonunun {2} makinesinden başlayarak otomatik dağıt opsiyonu ile çizelgelenmesi sırasında hata",
                     OperationProdResourceMachineInfoItem.Job.ProductionOrder.Number, OperationProdResourceMachineInfoItem.Operation.Code, OperationProdResourceMachineInfoItem.MachineItem.Machine.MachineInfo.Code), "SplittingAutoScheduling", exp);
             }
         }

@@ -103,7 +103,7 @@ namespace BaseAlgorithm
 						// Lot rounding applies only when a lot policy is set and more than one lot
 						// is still left. Otherwise this machine is given the whole remaining
 						// quantity.
-						if (LotValuePolicy != ELotValuePolicy.None && Utils.CompareValue(remaining, oprmi.QuantityToNextOperation) == 1)
+						if (LotValuePolicy != ELotValuePolicy.lvDisable && Utils.CompareValue(remaining, oprmi.QuantityToNextOperation) == 1)
 						{
 							oprmi.ProductionOperationQuantity = capacityEntry.Value + extraTime * Utils.ConvertQuUnitToQuUnit1(oprmi.Job.Product, oprmi.MachineItem.Machine.ProductionQuantity, oprmi.MachineItem.Machine.ProductionQuantityUnit) / Utils.ConvertTimeToMilliSecond(oprmi.MachineItem.Machine.RunTime, oprmi.MachineItem.Machine.RunTimeUnit);
 							oprmi.ProductionOperationQuantity += carryOver;
@@ -185,7 +185,7 @@ namespace BaseAlgorithm
 								earlierOprmi.AfterUnSchedule(MachineList);
 								remaining += scheduledQuantity;
 								earlierOprmi.ProductionOperationQuantity = scheduledQuantity + oprmi.ProductionOperationQuantity;
-								oprmi.PrepareProperties(regenerateSameMachineTimeInfos: true);
+								oprmi.PrepareProperties(useScheduledAvailableTimes: true);
 								oprmi = earlierOprmi;
 								hasUakRecord = forScheduledandNotFinished && oprmi.OperationItem.UakInfoList.Any((StartedAndNotFinishedUakRecord x) => x.UakMachineCode == oprmi.MachineItem.Machine.Code);
 								if (hasUakRecord)
@@ -214,7 +214,7 @@ namespace BaseAlgorithm
 								sameMachineOprmi.AfterUnSchedule(MachineList);
 								remaining += sameMachineScheduledQuantity;
 								sameMachineOprmi.ProductionOperationQuantity = sameMachineScheduledQuantity + oprmi.ProductionOperationQuantity;
-								oprmi.PrepareProperties(regenerateSameMachineTimeInfos: true);
+								oprmi.PrepareProperties(useScheduledAvailableTimes: true);
 								oprmi = sameMachineOprmi;
 								hasUakRecord = forScheduledandNotFinished && oprmi.OperationItem.UakInfoList.Any((StartedAndNotFinishedUakRecord x) => x.UakMachineCode == oprmi.MachineItem.Machine.Code);
 								if (hasUakRecord)
@@ -243,7 +243,7 @@ namespace BaseAlgorithm
 							scheduleList = oprmi.PrepareSimmultaneouslyProductJobOperationList(oprmi.AvailableMachine.OperationProdResourceMachineInfos);
 						}
 						oprmi.AvailableMachine.ScheduleOperationProdResourceMachineInfoItem(scheduleList);
-						AfterSchedule(JobList, MachineList, PassiveMachineAndNewAvailabledatetimeDic, oprmi.AvailableMachine, scheduleList, forScheduledandNotFinished);
+						AfterSchedule(JobList, MachineList, PassiveMachineAndNewAvailabledatetimeDic, oprmi.AvailableMachine, scheduleList, forScheduledandNotFinished, isFixedJobScheduling);
 						if (isFixedJobScheduling)
 						{
 							// A fixed job, once scheduled, is taken off the machine's fixed list
@@ -384,7 +384,7 @@ namespace BaseAlgorithm
 					// Every job whose Top has the same production order as tmpJob gets tmpJob as
 					// its TopProductJob.
 					foreach (Job item in (from x in JobList.Values
-						where x.Top != null && x.Top.ProductionOrder == tmpJob.ProductionOrder
+						where x.JobItem.Top != null && x.JobItem.Top.ProductionOrder == tmpJob.ProductionOrder
 						select x).ToList())
 					{
 						item.TopProductJob = tmpJob;

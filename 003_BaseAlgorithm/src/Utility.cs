@@ -26,8 +26,8 @@ namespace BaseAlgorithm
         public static bool CheckPreReqQuantiy = false;
         public static double TimeToleranceAsMilliSeconds = 0;
 
-        private static List<Dorlevel.Schedule.BaseAlgorithmWarnings> fErrorList = null;
-        public static List<Dorlevel.Schedule.BaseAlgorithmWarnings> ErrorList
+        private static List<Netsis.Schedule.BaseAlgorithmWarnings> fErrorList = null;
+        public static List<Netsis.Schedule.BaseAlgorithmWarnings> ErrorList
         {
             get
             {
@@ -39,7 +39,7 @@ namespace BaseAlgorithm
                 }
                 else
                 {
-                    fErrorList = new List<Dorlevel.Schedule.BaseAlgorithmWarnings>();
+                    fErrorList = new List<Netsis.Schedule.BaseAlgorithmWarnings>();
                     return fErrorList;
                 }
             }
@@ -178,7 +178,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException(activeJob.ProductionOrder.Number + " numaralı işemrinin " + activeJobOperation.Code + " kodlu operasyonunun birsonraki operasyona geçiş anlarının bulunması işleminde hata", "GetLotValueList", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException(activeJob.ProductionOrder.Number + " numaralı işemrinin " + activeJobOperation.Code + " kodlu operasyonunun birsonraki operasyona geçiş anlarının bulunması işleminde hata", "GetLotValueList", ex);
             }
             finally
             {
@@ -262,12 +262,12 @@ namespace BaseAlgorithm
                         for (int i = 0; i < bestAvailableTimeItems.Count; i++)
                         {
                             AvailableTimeClass avtTmp = bestAvailableTimeItems.ElementAt(i);
-                            // For ovens, slots are merged by production order and operation code
-                            // rather than by adjacency. Each slot absorbs the quantity and end
-                            // time of the others with the same key whose operation flows straight
-                            // to the next machine. Items ahead of i can be removed, and the loop
-                            // re-reads Count each time, so index i stays valid.
-                            foreach (AvailableTimeClass tmpAvt in bestAvailableTimeItems.Where(x => ((x.productionOrderNo + "#" + x.Operation.OperationCode) == (avtTmp.productionOrderNo + "#" + avtTmp.Operation.OperationCode)) && (x.Operation.StartTimeForNextMachine == x.EndTime) && (x.Operation != avtTmp.Operation)).ToList())
+                            // For ovens, slots are merged by batch rather than by adjacency: slots
+                            // of the same type with the same start and end are parallel loads, so
+                            // each slot absorbs the quantity of the others. Items ahead of i can
+                            // be removed, and the loop re-reads Count each time, so index i stays
+                            // valid.
+                            foreach (AvailableTimeClass tmpAvt in bestAvailableTimeItems.Where(x => x != avtTmp && x.ContinuedJobScheduleInfo == avtTmp.ContinuedJobScheduleInfo && x.ScheduleInfoType == avtTmp.ScheduleInfoType && x.StartTime == avtTmp.StartTime && x.EndTime == avtTmp.EndTime).ToList())
                             {
                                 avtTmp.Quantity = avtTmp.Quantity + tmpAvt.Quantity;
                                 avtTmp.EndTime = tmpAvt.EndTime;
@@ -279,7 +279,7 @@ namespace BaseAlgorithm
                         for (int i = 0; i < bestAvailableTimeItems.Count; i++)
                         {
                             AvailableTimeClass avtTmp = bestAvailableTimeItems.ElementAt(i);
-                            foreach (AvailableTimeClass tmpAvt in bestAvailableTimeItems.Where(x => ((x.productionOrderNo + "#" + x.Operation.OperationCode) == (avtTmp.productionOrderNo + "#" + avtTmp.Operation.OperationCode)) && (x.Operation.StartTimeForNextMachine == x.EndTime) && (x.Operation != avtTmp.Operation)).ToList())
+                            foreach (AvailableTimeClass tmpAvt in bestAvailableTimeItems.Where(x => x != avtTmp && x.ContinuedJobScheduleInfo == avtTmp.ContinuedJobScheduleInfo && x.ScheduleInfoType == avtTmp.ScheduleInfoType && x.StartTime == avtTmp.StartTime && x.EndTime == avtTmp.EndTime).ToList())
                             {
                                 avtTmp.Quantity = avtTmp.Quantity + tmpAvt.Quantity;
                                 avtTmp.EndTime = tmpAvt.EndTime;
@@ -310,7 +310,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Yanyana planlanan iş parçacıklarının birleştirilmesi işleminde hata", "ReArrangeAvailableTimes", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Yanyana planlanan iş parçacıklarının birleştirilmesi işleminde hata", "ReArrangeAvailableTimes", ex);
             }
             finally
             {
@@ -405,7 +405,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Robot tipli makinelerin eş zamanlı iş setlerinin bulunması işleminde hata", "PrepareRobotProductGroup", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Robot tipli makinelerin eş zamanlı iş setlerinin bulunması işleminde hata", "PrepareRobotProductGroup", ex);
             }
             finally
             {
@@ -479,6 +479,10 @@ namespace BaseAlgorithm
             }
             return done;
         }
+        private static IEnumerable<T> Yield<T>(this T item)
+        {
+            yield return item;
+        }
         private static IEnumerable Combinations2<T>(IEnumerable<T> elements, int k)
         {
             int elementsCount = elements.Count();
@@ -524,7 +528,7 @@ namespace BaseAlgorithm
         }
 
 
-        public static Dorlevel.Schedule.NetProfiler Profiler;
+        public static Netsis.Schedule.NetProfiler Profiler;
         public static Machine FirstAvailableMachine;
         public static T ParseEnum<T>(string value)
         {
@@ -544,7 +548,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.ScheduleOptionAddGetException("AddToAlgorithmSortTypeList", ex);
+                throw new Netsis.Schedule.ScheduleOptionAddGetException("AddToAlgorithmSortTypeList", ex);
             }
         }
 
@@ -654,7 +658,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("En uygun makine olarak seçilen " + firstAvailableMachine.SampleMachine.MachineInfo.Code +
+                throw new Netsis.Schedule.BaseAlgorithmException("En uygun makine olarak seçilen " + firstAvailableMachine.SampleMachine.MachineInfo.Code +
                     " makinesi üzerinde yapılabilecek işlerin sıralanıp, bir işin seçilip, çizelgelenmesi ve gerekli güncelleme işlemlerinin yapılması sırasında hata", "prepareOrderSelectAndScheduleOperationProdResourceMachineInfo", ex);
             }
             finally
@@ -717,7 +721,7 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new Dorlevel.Schedule.BaseAlgorithmException("Alternatif işlerin sıralanması ve ilk işin seçilmesi sırasında hata", "SortOperationProdResourceMachineInfoListAndGetFirst", ex);
+                throw new Netsis.Schedule.BaseAlgorithmException("Alternatif işlerin sıralanması ve ilk işin seçilmesi sırasında hata", "SortOperationProdResourceMachineInfoListAndGetFirst", ex);
             }
             finally
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ScheduleDataModel;
 using Netsis.Schedule;
-using bsAlgorithms;
 
 namespace BaseAlgorithm
 {
@@ -1101,7 +1100,7 @@ namespace BaseAlgorithm
             try
             {
                 Double qResult = 0;
-                if (pSetuptimePolicy != ESetupTimePolicy.stDisable)
+                if (pSetuptimePolicy != ESetupTimePolicy.H)
                 {
 
                     if (ProdResourceControl && ProdResourceCodes != null && ProdResourceCodes.Count > 0)
@@ -1155,7 +1154,7 @@ namespace BaseAlgorithm
             {
                 if (!forNextOperation)
                 {
-                    if (tSetupTimeType == TSetupTimeType.stAttached)
+                    if (tSetupTimeType == TSetupTimeType.sttAttached)
                     {
                         throw new BaseAlgorithmException(Machine.MachineInfo.Code + " Makinesinde " + Operation.Code + " Operasyonu için " + AvailableTime.ToString() + " zamanı için işe bağlı(attached) hazırlık süresi hesaplama işleminde hata", "CalculateSetupTimeAsMilliSeconds", err);
                     }
@@ -1166,7 +1165,7 @@ namespace BaseAlgorithm
                 }
                 else
                 {
-                    if (tSetupTimeType == TSetupTimeType.stAttached)
+                    if (tSetupTimeType == TSetupTimeType.sttAttached)
                     {
                         throw new BaseAlgorithmException(Machine.MachineInfo.Code + " Makinesinde " + Operation.Code + " Operasyonu için " + AvailableTime.ToString() + " zamanından sonraki operasyonun için işe bağlı(attached) yeni hazırlık süresi hesaplama işleminde hata", "CalculateSetupTimeAsMilliSeconds", err);
                     }

@@ -30,9 +30,11 @@ namespace ScheduleAlgorithm.Tests
             string iup = TempDir("IUP");
             File.Copy(typeof(BridgeClass).Assembly.Location, Path.Combine(iup, "ScheduleAlgorithmBridge.dll"));
             Assert.Equal("", bridge.GetAlgorithmList(iup));
+            File.Copy(Path.Combine(Engine.AlgorithmDir, "BaseAlgorithm.dll"), Path.Combine(iup, "BaseAlgorithm.dll"));
+            Assert.Equal("BaseAlgorithm", bridge.GetAlgorithmList(iup));
 
             string plain = TempDir("plain");
-            File.Copy(typeof(BridgeClass).Assembly.Location, Path.Combine(plain, "ScheduleAlgorithmBridge.dll"));
+            File.Copy(Path.Combine(Engine.AlgorithmDir, "BaseAlgorithm.dll"), Path.Combine(plain, "BaseAlgorithm.dll"));
             Assert.Equal("", bridge.GetAlgorithmList(plain));
         }
 

@@ -407,7 +407,7 @@ namespace Algorithm
                 Utility.PlanMaintenanceOfOutOfLifetimeOfProdResource = Utils.GetOptionValue(ScheduleOptionList, "OmruBitenKaynaginBakimPlaniYapilsin", true);
 
                 // Production resources are checked for every policy except prpNone.
-                Utility.ProdResourceControl = (Utility.ProdResourcePolicy != EProdResourcePolicy.prpNone);
+                Utility.ProdResourceControl = (Utility.ProdResourcePolicy != EProdResourcePolicy.H);
                 Utility.RangeDayCount = Utils.GetOptionValue(ScheduleOptionList, "DayRange", 7);
                 Utility.EndlessLoopDayRange = Utility.GetEndLessLoopDayRange(ScheduleData);
                 Utility.CountOfConsideredJobInGroup = Utility.GetCountOfConsideredJobInGroup(ScheduleData);

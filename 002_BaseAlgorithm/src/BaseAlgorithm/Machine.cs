@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ScheduleDataModel;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 
 namespace BaseAlgorithm
 {
@@ -406,6 +406,19 @@ namespace BaseAlgorithm
             {
                 Utility.ProfilerStop("AddToOperationProdResourceMachineInfosWithProdResources");
             }
+        }
+
+        /// <summary>
+        /// The splitting policy for the candidates of this machine: the chosen policy, but an
+        /// operation can be split only when it has candidates on more than one machine.
+        /// </summary>
+        public EJobSplittingPolicy GetJobSplittingPolicy(List<OperationProdResourceMachineInfo> pOprmiList)
+        {
+            if (!pOprmiList.Any(x => x.OperationItem.siblingOprmiList.Count > 1))
+            {
+                return EJobSplittingPolicy.jsDisable;
+            }
+            return Utility.JobSplittingPolicy;
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 namespace BaseAlgorithm
 {
-    using Dorlevel.Schedule;
+    using Netsis.Schedule;
     using ScheduleDataModel;
     using System;
     using System.Collections.Generic;

@@ -5,7 +5,6 @@ using ScheduleDataModel;
 using System.Data;
 using System.ComponentModel;
 using Netsis.Schedule;
-using GorevModel;
 
 namespace BaseAlgorithm
 {

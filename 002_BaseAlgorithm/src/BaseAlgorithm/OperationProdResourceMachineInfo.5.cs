@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 using ScheduleDataModel;
 
 namespace BaseAlgorithm

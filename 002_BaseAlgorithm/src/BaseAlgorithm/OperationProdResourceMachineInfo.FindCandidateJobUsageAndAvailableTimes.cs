@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 using ScheduleDataModel;
 using System.Linq;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Dorlevel.Schedule;
+using Netsis.Schedule;
 
 namespace BaseAlgorithm
 {
@@ -3142,7 +3142,7 @@ namespace BaseAlgorithm
                         {
                             if (oprmi.isPreRequirementDone == true)
                             {
-                                if (Utility.JobSplittingPolicy == EJobSplittingPolicy.yok)
+                                if (Utility.JobSplittingPolicy == EJobSplittingPolicy.jsDisable)
                                 {
                                     // The setup time policy is forced to H while the started
                                     // operation is placed and then restored. The two calls must

@@ -46,4 +46,102 @@ namespace ScheduleDataModel
         goCode4,
         goCode5
     }
+
+    public enum TGroupingOptionOnRobotProductSet
+    {
+        grpsProduct,
+        grpsProductGroup,
+        grpsGroupCode,
+        grpsCode1,
+        grpsCode2,
+        grpsCode3,
+        grpsCode4,
+        grpsCode5
+    }
+
+    public enum TFixedJobDelayReasonType
+    {
+        frtAlgorithmic,
+        frtCanNotProducibleTogether,
+        frtMachineSchedulePlan,
+        frtMachineShiftPlan,
+        frtPreRequirement,
+        frtProdResourcesAvailablity,
+        frtSchedulingStartDate
+    }
+
+    public enum TJobSortCriteria
+    {
+        jscDeliveryDate,
+        jscRuntime,
+        jscWeightedRunTime
+    }
+
+    public enum TMachineSelectionPriority
+    {
+        mspPriorityDefOnMachine,
+        mspCost,
+        mspOldNew,
+        mspShortLong
+    }
+
+    public enum TPreReqType
+    {
+        prtJob,
+        prtOperation
+    }
+
+    public enum TProdOrderSourceType
+    {
+        prstManual,
+        prstMRP
+    }
+
+    public enum TProdResourceType
+    {
+        prtEmployee,
+        prtTool
+    }
+
+    public enum TRuleType
+    {
+        rtCanNotProducedTogether,
+        rtCanNotProducedConsecutive
+    }
+
+    public enum TScheduleInfoType
+    {
+        sitSchedule,
+        sitSetupTime,
+        sitScheduleInfo,
+        sitCalculate
+    }
+
+    public enum TSetupTimeType
+    {
+        sttAttached,
+        sttDetached
+    }
+
+    /// <summary>
+    /// The values follow ESetupTimePolicy of the algorithms, which cast it to this type.
+    /// </summary>
+    public enum TSetuptimeCalculationPolicy
+    {
+        stcpNone,
+        stcpSum,
+        stcpMin,
+        stcpMax,
+        stcpOnlyOwn,
+        stcpOnlyProductChange,
+        stcpOnlyProdResourceChange,
+        stcpOnlyOperationChange,
+        stcpOnlyScript
+    }
+
+    public enum TUserDefinedValueType
+    {
+        uvtText,
+        uvtNumeric
+    }
 }

@@ -1,0 +1,152 @@
+// Stand-in for the host scheduling engine's calendars (the engine is a desktop program that is not
+// here): working periods built from weekly shifts, less the periods the input file takes off.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ScheduleDataModel;
+
+namespace ScheduleEngine
+{
+    public class Shift
+    {
+        /// <summary>
+        /// Days of the week (0 = Sunday); an empty list means every day.
+        /// </summary>
+        public List<int> Days = new List<int>();
+        public TimeSpan Start;
+        public TimeSpan End;
+    }
+
+    public class Period
+    {
+        public DateTime Start;
+        public DateTime End;
+    }
+
+    public class AvailableTime : IAvailableTime
+    {
+        public AvailableTime(DateTime start, DateTime end, double count)
+        {
+            StartTime = start;
+            EndTime = end;
+            Count = count;
+        }
+
+        /// <summary>
+        /// The share of the capacity available in the period, in percent.
+        /// </summary>
+        public double Count { get; private set; }
+        public DateTime StartTime { get; private set; }
+        public DateTime EndTime { get; private set; }
+    }
+
+    /// <summary>
+    /// A calendar: the periods of its shifts, less its days off, less the periods a busy function
+    /// names (for a resource: where too few of it are free).
+    /// </summary>
+    public class Calendar : IAvailableTimeList
+    {
+        private const int SearchDays = 400;
+        public List<Shift> Shifts = new List<Shift>();
+        public List<Period> Off = new List<Period>();
+        public DateTime Origin;
+        public Func<DateTime, DateTime, IEnumerable<Period>> Busy = (s, e) => Enumerable.Empty<Period>();
+
+        public Calendar With(Func<DateTime, DateTime, IEnumerable<Period>> busy)
+        {
+            return new Calendar { Shifts = Shifts, Off = Off, Origin = Origin, Busy = busy };
+        }
+
+        /// <summary>
+        /// The working periods of one day, in order, with the periods off and busy taken out.
+        /// </summary>
+        public List<Period> PeriodsOfDay(DateTime day)
+        {
+            List<Period> result = new List<Period>();
+            foreach (Shift shift in Shifts.Where(x => x.Days.Count == 0 || x.Days.Contains((int)day.DayOfWeek)).OrderBy(x => x.Start))
+            {
+                DateTime start = day.Date + shift.Start;
+                DateTime end = day.Date + shift.End;
+                if (end <= start)
+                {
+                    end = end.AddDays(1);
+                }
+                result.Add(new Period { Start = start, End = end });
+            }
+            foreach (Period off in Off.Concat(result.Count > 0 ? Busy(result.First().Start, result.Last().End) : Enumerable.Empty<Period>()).ToList())
+            {
+                result = result.SelectMany(p => Subtract(p, off)).ToList();
+            }
+            return result;
+        }
+
+        private static IEnumerable<Period> Subtract(Period p, Period off)
+        {
+            if (off.End <= p.Start || off.Start >= p.End)
+            {
+                yield return p;
+                yield break;
+            }
+            if (off.Start > p.Start)
+            {
+                yield return new Period { Start = p.Start, End = off.Start };
+            }
+            if (off.End < p.End)
+            {
+                yield return new Period { Start = off.End, End = p.End };
+            }
+        }
+
+        public IAvailableTime GetNextAvailableTime()
+        {
+            return GetNextAvailableTimeAfterTime(Origin);
+        }
+
+        /// <summary>
+        /// The period that holds BaseTime, from BaseTime on, or else the next period; null when none
+        /// comes within the search range.
+        /// </summary>
+        public IAvailableTime GetNextAvailableTimeAfterTime(DateTime BaseTime)
+        {
+            for (int i = -1; i < SearchDays; i++)
+            {
+                Period p = PeriodsOfDay(BaseTime.Date.AddDays(i)).FirstOrDefault(x => x.End > BaseTime);
+                if (p != null)
+                {
+                    return new AvailableTime(p.Start > BaseTime ? p.Start : BaseTime, p.End, 100);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The same search on the calendar alone, without the busy periods.
+        /// </summary>
+        public IAvailableTime GetNextAvailableTimeAfterTimeOnClean(DateTime BaseTime)
+        {
+            return With((s, e) => Enumerable.Empty<Period>()).GetNextAvailableTimeAfterTime(BaseTime);
+        }
+
+        /// <summary>
+        /// The period that holds the time just before BaseTime, up to BaseTime, or else the period
+        /// before; null when none comes within the search range.
+        /// </summary>
+        public IAvailableTime GetPrevAvailableTimeBeforeTime(DateTime BaseTime)
+        {
+            for (int i = 0; i > -SearchDays; i--)
+            {
+                Period p = PeriodsOfDay(BaseTime.Date.AddDays(i)).LastOrDefault(x => x.Start < BaseTime);
+                if (p != null)
+                {
+                    return new AvailableTime(p.Start, p.End < BaseTime ? p.End : BaseTime, 100);
+                }
+            }
+            return null;
+        }
+
+        public bool IsWorkingAt(DateTime time)
+        {
+            return PeriodsOfDay(time.Date).Concat(PeriodsOfDay(time.Date.AddDays(-1))).Any(x => x.Start <= time && time < x.End);
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System.Linq;
+using ScheduleDataModel;
+using ScheduleEngine;
+using Xunit;
+
+namespace ScheduleAlgorithm.Tests
+{
+    /// <summary>
+    /// The general algorithm (part 003) through the bridge, on the stand-in engine.
+    /// </summary>
+    public class GeneralAlgorithmTests
+    {
+        private const string Machines = @"'StartDate': '2026-01-05T08:00:00', 'EndDate': '2026-02-05T00:00:00',
+            'Machines': [ { 'Code': '101', 'Shifts': [ { 'Start': '08:00', 'End': '12:00' }, { 'Start': '13:00', 'End': '17:00' } ] },
+                          { 'Code': '102', 'Shifts': [ { 'Start': '08:00', 'End': '16:00' } ] } ]";
+
+        private static string Job(string number, string item, int quantity, string delivery, string operations, string extra = "")
+        {
+            return "{ 'Number': '" + number + "', 'Item': '" + item + "', 'Quantity': " + quantity + ", 'DeliveryDate': '" + delivery + "', " + extra + " 'Operations': [ " + operations + " ] }";
+        }
+
+        private static string Op(string code, string machine, double minutes)
+        {
+            return "{ 'Code': '" + code + "', 'Machines': [ { 'Machine': '" + machine + "', 'RunTime': " + minutes + ", 'RunTimeUnit': 'tuMinute' } ] }";
+        }
+
+        [Fact]
+        public void SchedulesTheJobsInDeliveryOrderOnTheirMachines()
+        {
+            ScheduleData data = Engine.Run("BaseAlgorithm", "{" + Machines + ", 'Jobs': [ "
+                + Job("B", "PB", 10, "2026-01-06T12:00:00", Op("CUT", "101", 12) + ", " + Op("WELD", "102", 6)) + ", "
+                + Job("A", "PA", 10, "2026-01-05T12:00:00", Op("CUT", "101", 6) + ", " + Op("WELD", "102", 3)) + " ] }");
+
+            Assert.Equal("101 05 08:00-05 09:00", Engine.Pieces(data, "A", "CUT"));
+            Assert.Equal("102 05 09:00-05 09:30", Engine.Pieces(data, "A", "WELD"));
+            Assert.Equal("101 05 09:00-05 11:00", Engine.Pieces(data, "B", "CUT"));
+            Assert.Equal("102 05 11:00-05 12:00", Engine.Pieces(data, "B", "WELD"));
+            Assert.True(data.Jobs.All(x => x.IsScheduled));
+        }
+
+        [Fact]
+        public void AddsItsOptionsWithTitlesDefaultsAndValues()
+        {
+            ScheduleOptionList options = Engine.Options("BaseAlgorithm", Engine.Load("{" + Machines + "}"));
+
+            Assert.Equal(17, options.Items.Count);
+            ScheduleOption setup = options.Items.Single(x => x.Name == "HazirlikSuresi");
+            Assert.Equal(TValueType.vtComboBox, setup.ValueType);
+            Assert.Equal("H", setup.DefaultValue);
+            Assert.Equal(new[] { "H", "E", "stpMin", "stpMax", "stpOnlyOwn", "stpOnlyProductChange", "stpOnlyProdResourceChange", "stpOnlyOperationChange", "sptOnlyScript" }, setup.Values.Select(x => x.Name));
+            Assert.Equal("Hazırlık sürelerinin toplamı", setup.Values[1].Title);
+            Assert.Equal("NONE", options.Items.Single(x => x.Name == "SiralamaKriteri2").Values[0].Name);
+            Assert.Equal("alEDD", options.Items.Single(x => x.Name == "SiralamaKriteri").Values[0].Name);
+            Assert.Equal("Alan 1 (Küçükten büyüğe)", options.Items.Single(x => x.Name == "SiralamaKriteri").Values.Single(x => x.Name == "alItemUserDefField1ASC").Title);
+            ScheduleOption days = options.Items.Single(x => x.Name == "EnErkenTeslimTarihi");
+            Assert.Equal(TValueType.vtInteger, days.ValueType);
+            Assert.Equal("0", days.DefaultValue);
+        }
+    }
+
+    /// <summary>
+    /// The rules the general schedule rests on.
+    /// </summary>
+    public class GeneralAlgorithmRuleTests
+    {
+        private const string Machines = @"'StartDate': '2026-01-05T08:00:00', 'EndDate': '2026-02-05T00:00:00',
+            'Machines': [ { 'Code': '101', 'Shifts': [ { 'Start': '08:00', 'End': '12:00' }, { 'Start': '13:00', 'End': '17:00' } ] },
+                          { 'Code': '102', 'Shifts': [ { 'Start': '08:00', 'End': '16:00' } ], 'Off': [ { 'Start': '2026-01-06T00:00:00', 'End': '2026-01-07T00:00:00' } ] } ]";
+
+        [Fact]
+        public void APrerequisiteDelaysItsDependant()
+        {
+            ScheduleData data = Engine.Run("BaseAlgorithm", "{" + Machines + @", 'Jobs': [
+                { 'Number': 'PART', 'Item': 'P', 'Quantity': 10, 'DeliveryDate': '2026-01-09T12:00:00',
+                  'Operations': [ { 'Code': 'MAKE', 'Machines': [ { 'Machine': '101', 'RunTime': 12, 'RunTimeUnit': 'tuMinute' } ] } ] },
+                { 'Number': 'ASSY', 'Item': 'A', 'Quantity': 10, 'DeliveryDate': '2026-01-05T12:00:00',
+                  'PreRequirements': [ { 'Item': 'P', 'Jobs': [ 'PART' ] } ],
+                  'Operations': [ { 'Code': 'FIT', 'Machines': [ { 'Machine': '102', 'RunTime': 6, 'RunTimeUnit': 'tuMinute' } ] } ] } ] }");
+
+            Assert.Equal("101 05 08:00-05 10:00", Engine.Pieces(data, "PART", "MAKE"));
+            Assert.Equal("102 05 10:00-05 11:00", Engine.Pieces(data, "ASSY", "FIT"));
+        }
+
+        [Fact]
+        public void TheGapsOfAMachinesCalendarAreSkipped()
+        {
+            ScheduleData data = Engine.Run("BaseAlgorithm", "{" + Machines + @", 'Jobs': [
+                { 'Number': 'LONG', 'Item': 'L', 'Quantity': 5, 'DeliveryDate': '2026-01-09T12:00:00',
+                  'Operations': [ { 'Code': 'TURN', 'Machines': [ { 'Machine': '101', 'RunTime': 60, 'RunTimeUnit': 'tuMinute' } ] },
+                                  { 'Code': 'MILL', 'Machines': [ { 'Machine': '102', 'RunTime': 2, 'RunTimeUnit': 'tuHour' } ] } ] } ] }");
+
+            Assert.Equal("101 05 08:00-05 12:00, 101 05 13:00-05 14:00", Engine.Pieces(data, "LONG", "TURN"));
+            Assert.Equal("102 05 14:00-05 16:00, 102 07 08:00-07 16:00", Engine.Pieces(data, "LONG", "MILL"));
+        }
+
+        [Fact]
+        public void ASetupTimeIsAddedBeforeTheJobUnderTheSumPolicyOnly()
+        {
+            string input = "{" + Machines + @", 'Options': { 'HazirlikSuresi': '{0}' },
+                'SetupTimes': [ { 'Machine': '101', 'From': '', 'To': 'X', 'Minutes': 30 } ],
+                'Jobs': [ { 'Number': 'J', 'Item': 'X', 'Quantity': 1, 'DeliveryDate': '2026-01-09T12:00:00',
+                  'Operations': [ { 'Code': 'TURN', 'Machines': [ { 'Machine': '101', 'RunTime': 60, 'RunTimeUnit': 'tuMinute' } ] } ] } ] }";
+
+            ScheduleData withSetup = Engine.Run("BaseAlgorithm", input.Replace("{0}", "E"));
+            JobScheduleInfo setup = withSetup.Jobs[0].Operations[0].Records.Single(x => x.ScheduleInfoType == TScheduleInfoType.sitSetupTime);
+            Assert.Equal("05 08:00-05 08:30", setup.StartDate.ToString("dd HH:mm") + "-" + setup.EndDate.ToString("dd HH:mm"));
+            Assert.Equal("101 05 08:30-05 09:30", Engine.Pieces(withSetup, "J", "TURN"));
+
+            ScheduleData without = Engine.Run("BaseAlgorithm", input.Replace("{0}", "H"));
+            Assert.Equal("101 05 08:00-05 09:00", Engine.Pieces(without, "J", "TURN"));
+        }
+    }
+}
