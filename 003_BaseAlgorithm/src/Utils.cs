@@ -6,7 +6,7 @@ using Netsis.Schedule;
 
 namespace BaseAlgorithm
 {
-    public static class Utils
+    internal static class Utils
     {
         #region CNSFunctions
         public static void SortJobsByDeliveryDate(this IJobList JobList)

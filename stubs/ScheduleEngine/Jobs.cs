@@ -269,6 +269,16 @@ namespace ScheduleEngine
             return !Data.Rules.Any(x => x.Type == TRuleType.rtCanNotProducedTogether && OtherProductCode != Job.Item && x.Products.Contains(Job.Item) && x.Products.Contains(OtherProductCode));
         }
 
+        /// <summary>
+        /// False when a rule says that this job's product may not follow the product that the
+        /// machine makes last before the given time.
+        /// </summary>
+        public bool CanProducedConsecutive(string MachineCode, DateTime BaseDateTime)
+        {
+            JobScheduleInfo before = Data.Records.Where(x => x.MachineCode == MachineCode && x.Operation != this && x.StartDate < BaseDateTime).OrderBy(x => x.EndDate).LastOrDefault();
+            return before == null || !Data.Rules.Any(x => x.Type == TRuleType.rtCanNotProducedConsecutive && before.Operation.Job.Item != Job.Item && x.Products.Contains(Job.Item) && x.Products.Contains(before.Operation.Job.Item));
+        }
+
         public void AddFixedJobDelayedInfo(DateTime PlannedTime, DateTime ScheduledTime, TFixedJobDelayReasonType ReasonType, string Description)
         {
             DelayInfos.Add(PlannedTime.ToString("s") + " -> " + ScheduledTime.ToString("s") + " " + ReasonType + " " + Description);
@@ -362,7 +372,7 @@ namespace ScheduleEngine
     {
         public string Number { get; set; }
         public string Item;
-        public double Quantity;
+        public double Quantity { get; set; }
         public DateTime DeliveryDate { get; set; }
         public DateTime? CalculatedDeliveryDate;
         public DateTime ReleaseDate { get; set; }

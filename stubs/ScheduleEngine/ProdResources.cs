@@ -38,12 +38,31 @@ namespace ScheduleEngine
     }
 
     /// <summary>
+    /// Machines that one employee can run at the same time: up to MachineCount of them.
+    /// </summary>
+    public class WorkingSet
+    {
+        public string Code;
+        public List<string> Machines = new List<string>();
+        public int MachineCount;
+    }
+
+    /// <summary>
     /// A production resource: Count of it stand ready in its calendar (all day without shifts).
     /// </summary>
     public class ProdResource : IProdResource, IProductionResourceInfo
     {
         public string Code { get; set; }
         public string Name { get; set; }
+        public string GroupCode { get; set; }
+        /// <summary>
+        /// For an employee: the sets of machines that one can run at the same time.
+        /// </summary>
+        public List<WorkingSet> WorkingSets = new List<WorkingSet>();
+        /// <summary>
+        /// What the algorithm reports of employees working on several machines at once.
+        /// </summary>
+        public List<string> SimultaneousWork = new List<string>();
         public TProdResourceType ProdResourceType { get; set; } = TProdResourceType.prtTool;
         public int Count = 1;
         public List<Shift> Shifts = new List<Shift>();
@@ -142,6 +161,21 @@ namespace ScheduleEngine
                 return 0;
             }
             return (int)Math.Max(0, Count - MaxInUse(StartTime, EndTime));
+        }
+
+        /// <summary>
+        /// The working sets that hold the machine, as "set=machine count" pairs joined by commas;
+        /// null when none does.
+        /// </summary>
+        public string GetCandidateEmployeesSimultaneouslyWorkingSets(string MachineCode, string MachineGroupCode, string ProdResourceCode, string ProdResourceGroupCode)
+        {
+            List<string> sets = WorkingSets.Where(x => x.Machines.Contains(MachineCode)).Select(x => x.Code + "=" + x.MachineCount).ToList();
+            return sets.Count == 0 ? null : string.Join(",", sets);
+        }
+
+        public void AddEmployeesSimultaneouslyWorkSet(int LoopCounter, string MachineCode, string ProdResourceCode, string OperationCode, string ProdOrderNumber, DateTime Time, DateTime MinDate)
+        {
+            SimultaneousWork.Add(LoopCounter + ": " + MachineCode + " " + ProdResourceCode + " " + ProdOrderNumber + "/" + OperationCode + " " + Time.ToString("s") + " - " + MinDate.ToString("s"));
         }
 
         /// <summary>

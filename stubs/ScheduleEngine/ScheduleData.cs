@@ -65,6 +65,60 @@ namespace ScheduleEngine
         public int SortScriptCount { get { return Count; } }
     }
 
+    public class FuzzyParameter : IFuzzyParameter
+    {
+        public double Value { get; set; }
+        public double Alpha { get; set; }
+    }
+
+    public class FuzzyParameterList : List<FuzzyParameter>, IFuzzyParameterList
+    {
+        public IFuzzyParameter GetFuzzyParameter(int index) { return this[index]; }
+        public int FuzzyParameterCount { get { return Count; } }
+
+        /// <summary>
+        /// A falling scale from the mean and the standard deviation of the values: 1 at 0, 0.4 at
+        /// the mean, 0.1 one deviation above it and 0 two above.
+        /// </summary>
+        public static FuzzyParameterList LessThan(List<double> values)
+        {
+            return Scale(values, new[] { 0, 1, 2, 3 }, new[] { 1, 0.4, 0.1, 0 }, (x, y) => x > y);
+        }
+
+        /// <summary>
+        /// A rising scale, from its top: 1 two deviations above the mean, 0.8 one above, 0.5 at the
+        /// mean and 0 one below.
+        /// </summary>
+        public static FuzzyParameterList GreaterThan(List<double> values)
+        {
+            return Scale(values, new[] { 3, 2, 1, 0 }, new[] { 1, 0.8, 0.5, 0 }, (x, y) => x < y);
+        }
+
+        /// <summary>
+        /// Points at 0 (level 0) or at the mean plus (level - 1) deviations, each kept only when it
+        /// follows the one before in the scale's direction.
+        /// </summary>
+        private static FuzzyParameterList Scale(List<double> values, int[] levels, double[] alphas, Func<double, double, bool> follows)
+        {
+            FuzzyParameterList result = new FuzzyParameterList();
+            if (values.Count == 0)
+            {
+                return result;
+            }
+            double mean = values.Average();
+            double deviation = Math.Sqrt(values.Sum(x => (x - mean) * (x - mean)) / values.Count);
+            for (int i = 0; i < levels.Length; i++)
+            {
+                double value = levels[i] == 0 ? 0 : Math.Max(0, mean + (levels[i] - 1) * deviation);
+                if (result.Count == 0 || follows(value, result.Last().Value))
+                {
+                    result.Add(new FuzzyParameter { Value = value, Alpha = alphas[i] });
+                }
+            }
+            return result;
+        }
+    }
+
     public class ScheduleData : IScheduleData
     {
         public DateTime StartDate { get; set; }
@@ -91,6 +145,14 @@ namespace ScheduleEngine
         public JobList Jobs = new JobList();
         public EditedOperationList EditedOperations = new EditedOperationList();
         /// <summary>
+        /// Fuzzy scales of the setup minutes, the hours late and the hours left; the run of the
+        /// general algorithm before the injection algorithm computes them anew.
+        /// </summary>
+        public FuzzyParameterList SetupTimeFuzzy = new FuzzyParameterList();
+        public FuzzyParameterList TardinessFuzzy = new FuzzyParameterList();
+        public FuzzyParameterList RemainingHourFuzzy = new FuzzyParameterList();
+        private string source;
+        /// <summary>
         /// The saved records of the schedule, of all operations.
         /// </summary>
         internal List<JobScheduleInfo> Records = new List<JobScheduleInfo>();
@@ -99,13 +161,17 @@ namespace ScheduleEngine
 
         public static ScheduleData Load(string path)
         {
-            ScheduleData data = JsonConvert.DeserializeObject<ScheduleData>(File.ReadAllText(path));
+            string source = File.ReadAllText(path);
+            ScheduleData data = JsonConvert.DeserializeObject<ScheduleData>(source);
+            data.source = source;
             data.Prepare();
             return data;
         }
 
         private void Prepare()
         {
+            machineList.Clear();
+            sortScriptObjects.Clear();
             Products.ForEach(x => x.Prepare(UserDefinedFieldNames));
             ProdResources.ForEach(x => x.Prepare(this));
             Machines.ForEach(x => x.Prepare(this));
@@ -142,6 +208,31 @@ namespace ScheduleEngine
         public IEditedOperationList EditedJobOperationList { get { return EditedOperations; } }
         public IScheduleInfo ScheduleInfo { get { return new ScheduleInfo { ScheduleStartDate = StartDate }; } }
         public ISortScriptObjectList SortScriptObjectList { get { return sortScriptObjects; } }
+
+        public IFuzzyParameterList SetupTimeFuzzyParameterList { get { return SetupTimeFuzzy; } }
+        public IFuzzyParameterList TardinessFuzzyParameterList { get { return TardinessFuzzy; } }
+        public IFuzzyParameterList RemainingHourFuzzyParameterList { get { return RemainingHourFuzzy; } }
+
+        /// <summary>
+        /// Builds the fuzzy scales from the operations scheduled so far (their setup minutes, hours
+        /// late and hours left), then sets the jobs, machines and stock back to the input file's.
+        /// </summary>
+        public void CalculateStandartDeviationsAndReset()
+        {
+            List<Operation> scheduled = Jobs.SelectMany(x => x.Operations).Where(x => x.Records.Any(r => r.ScheduleInfoType != TScheduleInfoType.sitSetupTime)).ToList();
+            SetupTimeFuzzy = FuzzyParameterList.LessThan(scheduled.Select(x => x.SetupTimeAsSecond / 60).ToList());
+            TardinessFuzzy = FuzzyParameterList.GreaterThan(scheduled.Select(x => Math.Max(0, (x.CompletionTime - x.DueDate).TotalHours)).ToList());
+            RemainingHourFuzzy = FuzzyParameterList.LessThan(scheduled.Select(x => Math.Max(0, (x.DueDate - x.CompletionTime).TotalHours)).ToList());
+            ScheduleData fresh = JsonConvert.DeserializeObject<ScheduleData>(source);
+            WorkCenters = fresh.WorkCenters;
+            Machines = fresh.Machines;
+            Products = fresh.Products;
+            ProdResources = fresh.ProdResources;
+            Jobs = fresh.Jobs;
+            EditedOperations = fresh.EditedOperations;
+            Records = new List<JobScheduleInfo>();
+            Prepare();
+        }
 
         public bool AnyRule(TRuleType RuleType)
         {

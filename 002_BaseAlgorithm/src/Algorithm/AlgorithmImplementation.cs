@@ -40,7 +40,7 @@ namespace Algorithm
                 // Utility call below uses them.
                 Utility.ScheduleData = ScheduleData;
                 Utility.Profiler = this.Profiler;
-                this.Utility.Profiler.ItemDescriptionPrefix = "Enjeksiyon_";
+                Utility.Profiler.ItemDescriptionPrefix = "Enjeksiyon_";
                 Utility.ProfilerStart("DoBeforeExecuteAlgorithm", true);
                 // Dynamic fuzzy parameters are on unless a GENEL/DISABLE_DYNAMIC_FUZZY special
                 // parameter exists; its value is not read, only its presence.

@@ -113,7 +113,7 @@ namespace BaseAlgorithm
                                             }
                                             else if (tCandidateType == TCandidateType.ctDocument)
                                             {
-                                                IDocument doc = ((CandidateDocumentClass)cju.CandidateDocument).Document;
+                                                IDocument doc = cju.CandidateDocument.Document;
 
                                                 Job.JobItem.UsedCandidateDocumentList.AddUsedCandidateDocument(
                                                     doc.DocumentType,
@@ -124,9 +124,9 @@ namespace BaseAlgorithm
                                                     Operation.Code
                                                 );
 
-                                                ((CandidateDocumentClass)cju.CandidateDocument).Document.DocumentQuantity -= cju.Quantity;
+                                                cju.CandidateDocument.Document.DocumentQuantity -= cju.Quantity;
 
-                                                OperationItem.AddUsedDocument(((CandidateDocumentClass)cju.CandidateDocument).Document);
+                                                OperationItem.AddUsedDocument(cju.CandidateDocument.Document);
                                             }
                                         }
 

@@ -168,7 +168,7 @@ namespace BaseAlgorithm
                 // For a true prerequisite the lot quantity is multiplied by the unit requirement
                 // factor, for example 50 units with a factor of 2 give 100; other types count one
                 // to one.
-                if (preReq.PreReqType == TPreRequirementType.prtPreRequirement)
+                if (preReq.PreReqType == TPreReqType.prtJob)
                 {
                     return Quantity * preReq.PreReq.UnitPreRequirementQuantity;
                 }

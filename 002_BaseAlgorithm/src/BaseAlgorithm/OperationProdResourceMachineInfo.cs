@@ -11,7 +11,7 @@ namespace BaseAlgorithm
     /// setup times, the free slots found on the machine and its resources, and the minimum start
     /// times that limit where the operation may begin.
     /// </summary>
-    public class OperationProdResourceMachineInfo
+    public partial class OperationProdResourceMachineInfo
     {
         #region Fields
 

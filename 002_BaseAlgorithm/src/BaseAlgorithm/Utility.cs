@@ -688,13 +688,13 @@ namespace BaseAlgorithm
                                     // Copied minimum start times go through UpdateValue without
                                     // forcing, so a sibling never pulls an already later value
                                     // earlier only through this copy.
-                                    oprmiItem.MinStartTimeForPreRequirements.UpdateValue(siblingOprmi.MinStartTimeForPreRequirements.value, forceForGreaterThanMinStCtval: false);
+                                    oprmiItem.MinStartTimeForPreRequirements.UpdateValue(siblingOprmi.MinStartTimeForPreRequirements.value, forceUpdate: false);
                                     if (Utils.canLotSizeControlAuto(LotValuePolicy))
-                                        oprmiItem.MinStartTimeForAutoStart.UpdateValue(siblingOprmi.MinStartTimeForAutoStart.value, forceForGreaterThanMinStCtval: false);
+                                        oprmiItem.MinStartTimeForAutoStart.UpdateValue(siblingOprmi.MinStartTimeForAutoStart.value, forceUpdate: false);
                                 }
                                 else
                                 {
-                                    oprmiItem.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(triggerBaseAlgorithWarnings: true, calcusageCostAfterSched: false);
+                                    oprmiItem.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(pIsPreReqControl: true, pAfterUnschedule: false);
                                     oprmiListTmp.Add(oprmiItem);
                                 }
                             }
@@ -1035,10 +1035,10 @@ namespace BaseAlgorithm
                     // are.
                     if (Utils.CompareValue(activeOprmiRunTime, itemRunTime, Utils.cnsCompareMillisecondsEpsilonValue) == 1)
                     {
-                        item.UnSchedule(triggerBaseAlgorithmWarnings: false);
+                        item.UnSchedule(pRemoveCandidate: false);
                         item.AfterUnSchedule(MachineList);
-                        item.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(triggerBaseAlgorithWarnings: false, calcusageCostAfterSched: true);
-                        item.Schedule(triggerBaseAlgorithmWarnings: false);
+                        item.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(pIsPreReqControl: false, pAfterUnschedule: true);
+                        item.Schedule(pUseCandidate: false);
 
                         List<OperationProdResourceMachineInfo> SimultaneouslyProductJobOperationList = new List<OperationProdResourceMachineInfo>();
                         SimultaneouslyProductJobOperationList.Add(item);
@@ -1825,9 +1825,9 @@ namespace BaseAlgorithm
                                                         if (tmpEmpUsage2.Group != null)
                                                         {
                                                             Group tmpEGropu = new Group(tmpEmpUsage2.Group.EmplyoyeeCode, tmpEmpUsage2.Group.GroupCode);
-                                                            foreach (RoboticMachineProdResource item in tmpEmpUsage2.Group.RoboticMachineProdResourceList)
+                                                            foreach (RoboticMachineProdResource machineItem in tmpEmpUsage2.Group.RoboticMachineProdResourceList)
                                                             {
-                                                                tmpEGropu.AddMachine(item);
+                                                                tmpEGropu.AddMachine(machineItem);
                                                             }
                                                             tmpEGropu.AvailableTimeList.AddRange(tmpEmpUsage2.Group.AvailableTimeList.Where(x => x.EndTime > oprmi.CompletionTime));
                                                             tmpEmpUsage3.Group = tmpEGropu;
@@ -2027,7 +2027,7 @@ namespace BaseAlgorithm
                 {
                     if (tmpOprmi.Operation.IsScheduled == false)
                     {
-                        tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(returnDate, forceForGreaterThanMinStCtval: false);
+                        tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(returnDate, forceUpdate: false);
                     }
                 }
             }
@@ -2138,13 +2138,13 @@ namespace BaseAlgorithm
                                                     if (nextUsage != null && nextUsage.StartTime < avtFP.StartTime)
                                                     {
                                                         ProfilerStart("tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(avtFP.StartTime)");
-                                                        tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(nextUsage.StartTime, forceForGreaterThanMinStCtval: false);
+                                                        tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(nextUsage.StartTime, forceUpdate: false);
                                                         ProfilerStop("tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(avtFP.StartTime)");
                                                     }
                                                     else
                                                     {
                                                         ProfilerStart("tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(avtFP.StartTime)");
-                                                        tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(avtFP.StartTime, forceForGreaterThanMinStCtval: false);
+                                                        tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(avtFP.StartTime, forceUpdate: false);
                                                         ProfilerStop("tmpOprmi.MinStartTimeForProdResourcesAvailablity.UpdateValue(avtFP.StartTime)");
 
                                                         isDone = true;
@@ -2342,7 +2342,7 @@ namespace BaseAlgorithm
                                 if (!oprmi.CanProducedTogether(tmpOprmi))
                                 {
                                     oprmi.AddToUpdatedCanProducibleTogetherOprmiDic(tmpOprmi, tmpOprmi.MinStartTimeForCanProducibleTogether.value);
-                                    tmpOprmi.MinStartTimeForCanProducibleTogether.UpdateValue(oprmi.CompletionTime, forceForGreaterThanMinStCtval: false);
+                                    tmpOprmi.MinStartTimeForCanProducibleTogether.UpdateValue(oprmi.CompletionTime, forceUpdate: false);
                                 }
                             }
                         }
@@ -2526,7 +2526,7 @@ namespace BaseAlgorithm
                     foreach (OperationProdResourceMachineInfo oprmi in machine.OperationProdResourceMachineInfos)
                     {
                         oprmi.PrepareProdResourceItems();
-                        oprmi.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(triggerBaseAlgorithWarnings: true, calcusageCostAfterSched: false);
+                        oprmi.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(pIsPreReqControl: true, pAfterUnschedule: false);
                         oprmi.CheckFullOtomatic();
                         oprmi.findFirstMinStartTimeOverProdResourceItems();
                         oprmi.FindRoboticGroup(groupValueList);
@@ -2580,7 +2580,7 @@ namespace BaseAlgorithm
                                 {
                                     foreach (OperationProdResourceMachineInfo oprmiOnMaxOccupancyPeriod in oprmiList.Where(x => x.MinStartTime <= oprmi.MinStartTime).ToList())
                                     {
-                                        oprmiOnMaxOccupancyPeriod.MinStartTimeForOvenOrBoilerMinOccupancyRate.UpdateValue(oprmi.MinStartTime, forceForGreaterThanMinStCtval: false);
+                                        oprmiOnMaxOccupancyPeriod.MinStartTimeForOvenOrBoilerMinOccupancyRate.UpdateValue(oprmi.MinStartTime, forceUpdate: false);
                                     }
                                     break;
                                 }
@@ -3123,7 +3123,7 @@ namespace BaseAlgorithm
                         {
                             try
                             {
-                                oprmi.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(triggerBaseAlgorithWarnings: true, calcusageCostAfterSched: false);
+                                oprmi.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(pIsPreReqControl: true, pAfterUnschedule: false);
                             }
                             catch (BaseAlgorithmWarnings baWarnings)
                             {
@@ -3149,7 +3149,7 @@ namespace BaseAlgorithm
                                     // stay paired, because calling Cache again first would
                                     // overwrite the saved policy.
                                     Utility.CacheSetuptimeControl();
-                                    oprmi.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(triggerBaseAlgorithWarnings: false, calcusageCostAfterSched: false);
+                                    oprmi.CheckPreRequrimentsFindCandidateJobUsageAndAvailableTimes(pIsPreReqControl: false, pAfterUnschedule: false);
                                     List<OperationProdResourceMachineInfo> SimultaneouslyProductJobOperationList = new List<OperationProdResourceMachineInfo>();
                                     SimultaneouslyProductJobOperationList.Add(oprmi);
                                     mac.ScheduleOperationProdResourceMachineInfoItem(SimultaneouslyProductJobOperationList);

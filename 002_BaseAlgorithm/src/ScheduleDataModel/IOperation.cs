@@ -71,5 +71,7 @@ namespace ScheduleDataModel
         void AddFixedJobDelayedInfo([In] DateTime PlannedTime, [In] DateTime ScheduledTime, [In] TFixedJobDelayReasonType ReasonType, [In] [MarshalAs(UnmanagedType.BStr)] string Description);
         [MethodImpl(MethodImplOptions.InternalCall), DispId(227)]
         void RemoveFixedJobDelayedInfo();
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(228)]
+        bool CanProducedConsecutive([In] [MarshalAs(UnmanagedType.BStr)] string MachineCode, [In] DateTime BaseDateTime);
     }
 }

@@ -23,5 +23,10 @@ namespace ScheduleDataModel
         double RemainingLifetime();
         [MethodImpl(MethodImplOptions.InternalCall), DispId(206)]
         DateTime AddMaintenancePlan([In] DateTime BaseTime);
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(207)]
+        void AddEmployeesSimultaneouslyWorkSet([In] int LoopCounter, [In] [MarshalAs(UnmanagedType.BStr)] string MachineCode, [In] [MarshalAs(UnmanagedType.BStr)] string ProdResourceCode, [In] [MarshalAs(UnmanagedType.BStr)] string OperationCode, [In] [MarshalAs(UnmanagedType.BStr)] string ProdOrderNumber, [In] DateTime Time, [In] DateTime MinDate);
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(208)]
+        [return: MarshalAs(UnmanagedType.BStr)]
+        string GetCandidateEmployeesSimultaneouslyWorkingSets([In] [MarshalAs(UnmanagedType.BStr)] string MachineCode, [In] [MarshalAs(UnmanagedType.BStr)] string MachineGroupCode, [In] [MarshalAs(UnmanagedType.BStr)] string ProdResourceCode, [In] [MarshalAs(UnmanagedType.BStr)] string ProdResourceGroupCode);
     }
 }

@@ -25,5 +25,7 @@ namespace ScheduleDataModel
         string OrderNo { [MethodImpl(MethodImplOptions.InternalCall), DispId(208)] [return: MarshalAs(UnmanagedType.BStr)] get; }
         [DispId(209)]
         int OrderControl { [MethodImpl(MethodImplOptions.InternalCall), DispId(209)] get; }
+        [DispId(210)]
+        double Quantity { [MethodImpl(MethodImplOptions.InternalCall), DispId(210)] get; }
     }
 }

@@ -25,5 +25,7 @@ namespace ScheduleDataModel
         int MaxMaintenanceCount { [MethodImpl(MethodImplOptions.InternalCall), DispId(208)] get; }
         [DispId(209)]
         IProdResourceProductSetList ProdResourceProductSetList { [MethodImpl(MethodImplOptions.InternalCall), DispId(209)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [DispId(210)]
+        string GroupCode { [MethodImpl(MethodImplOptions.InternalCall), DispId(210)] [return: MarshalAs(UnmanagedType.BStr)] get; }
     }
 }

@@ -42,5 +42,13 @@ namespace ScheduleDataModel
         void AddSortScriptObject([In] [MarshalAs(UnmanagedType.BStr)] string ProdOrderNumber, [In] [MarshalAs(UnmanagedType.BStr)] string OperationCode, [In] int OperationNo, [In] [MarshalAs(UnmanagedType.BStr)] string MachineCode, [In] int OrginalListIndex, [In] double SetupTime, [In] double RemainingTime, [In] double Tardiness, [In] int Priority, [In] double RunTime, [In] int RemainingOperationCount);
         [MethodImpl(MethodImplOptions.InternalCall), DispId(216)]
         void RunAlgorithmSortScript([In] [MarshalAs(UnmanagedType.Interface)] ISortScriptObjectList SortScriptObjectList);
+        [DispId(217)]
+        IFuzzyParameterList SetupTimeFuzzyParameterList { [MethodImpl(MethodImplOptions.InternalCall), DispId(217)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [DispId(218)]
+        IFuzzyParameterList TardinessFuzzyParameterList { [MethodImpl(MethodImplOptions.InternalCall), DispId(218)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [DispId(219)]
+        IFuzzyParameterList RemainingHourFuzzyParameterList { [MethodImpl(MethodImplOptions.InternalCall), DispId(219)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(220)]
+        void CalculateStandartDeviationsAndReset();
     }
 }
