@@ -56,7 +56,7 @@ namespace ScheduleEngine
             {
                 // The data cannot cross as a COM object (mono refuses its DateTime members), so the
                 // bridge's closing ReleaseComObject fails on the plain object after the run.
-                Console.WriteLine("ExecuteAlgoritm: the run ended; releasing the data as a COM object failed, as it must without the COM engine (" + e.GetType().Name + ": " + e.Message + ")");
+                Console.WriteLine("ExecuteAlgoritm: the run ended; releasing the data as a COM object failed, as it must without the COM engine (" + e.GetType().Name + ": " + e.Message.Split('\n')[0].Trim() + ")");
             }
             catch (Exception e)
             {

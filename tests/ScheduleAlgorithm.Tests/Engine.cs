@@ -46,10 +46,17 @@ namespace ScheduleAlgorithm.Tests
         /// </summary>
         public static ScheduleData Run(string algorithm, string json)
         {
+            string profile;
+            return Run(algorithm, json, out profile);
+        }
+
+        public static ScheduleData Run(string algorithm, string json, out string profile)
+        {
             ScheduleData data = Load(json);
             ScheduleOptionList options = Options(algorithm, data).WithChosenValues(data.Options);
-            string profile;
-            Assert.Throws<ArgumentException>(() => new BridgeClass().ExecuteAlgoritm(AlgorithmDir, algorithm, data, options.AsComObject(), out profile));
+            string result = null;
+            Assert.Throws<ArgumentException>(() => new BridgeClass().ExecuteAlgoritm(AlgorithmDir, algorithm, data, options.AsComObject(), out result));
+            profile = result;
             return data;
         }
 
