@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using ScheduleAlgorithmBridge;
 using Xunit;
 
@@ -30,8 +31,7 @@ namespace ScheduleAlgorithm.Tests
             string iup = TempDir("IUP");
             File.Copy(typeof(BridgeClass).Assembly.Location, Path.Combine(iup, "ScheduleAlgorithmBridge.dll"));
             Assert.Equal("", bridge.GetAlgorithmList(iup));
-            File.Copy(Path.Combine(Engine.AlgorithmDir, "BaseAlgorithm.dll"), Path.Combine(iup, "BaseAlgorithm.dll"));
-            Assert.Equal("BaseAlgorithm", bridge.GetAlgorithmList(iup));
+            Assert.Equal(new[] { "Algorithm", "BaseAlgorithm" }, bridge.GetAlgorithmList(Engine.AlgorithmDir).Split(new[] { "|#|" }, StringSplitOptions.None).OrderBy(x => x));
 
             string plain = TempDir("plain");
             File.Copy(Path.Combine(Engine.AlgorithmDir, "BaseAlgorithm.dll"), Path.Combine(plain, "BaseAlgorithm.dll"));

@@ -23,7 +23,12 @@ namespace ScheduleAlgorithm.Tests
             {
                 dir = dir.Parent;
             }
-            return Path.Combine(dir.FullName, "bin", "IUP");
+            string algorithmDir = Path.Combine(dir.FullName, "bin", "IUP");
+            // The engine lists the algorithms first. That loads them by their real paths; under
+            // mono an algorithm first loaded by the bridge's backslashed path would not find the
+            // assemblies beside it.
+            new BridgeClass().GetAlgorithmList(algorithmDir);
+            return algorithmDir;
         }
 
         public static ScheduleData Load(string json)
