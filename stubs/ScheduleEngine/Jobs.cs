@@ -444,7 +444,7 @@ namespace ScheduleEngine
         /// </summary>
         public void Sort(TJobSortCriteria SortCriteria)
         {
-            Func<Job, double> runTime = j => j.Operations.Sum(o => o.MachineViews.Select(m => TimeSpanOf(m.RunTime, m.RunTimeUnit) * j.Quantity / Math.Max(m.ProductionQuantity, 1e-9)).FirstOrDefault());
+            Func<Job, double> runTime = j => j.Operations.Sum(o => o.MachineViews.Select(m => Seconds(m.RunTime, m.RunTimeUnit) * j.Quantity / Math.Max(m.ProductionQuantity, 1e-9)).FirstOrDefault());
             List<Job> sorted;
             switch (SortCriteria)
             {
@@ -462,7 +462,7 @@ namespace ScheduleEngine
             AddRange(sorted);
         }
 
-        internal static double TimeSpanOf(double time, TTimeUnit unit)
+        internal static double Seconds(double time, TTimeUnit unit)
         {
             return unit == TTimeUnit.tuHour ? time * 3600 : unit == TTimeUnit.tuMinute ? time * 60 : time;
         }

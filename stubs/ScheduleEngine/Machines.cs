@@ -208,8 +208,7 @@ namespace ScheduleEngine
         public IRobotProductSetList RobotProductSetList { get { return Data.RobotProductSets; } }
 
         /// <summary>
-        /// The resource sets of the operation on this machine, or the machine's own when it is
-        /// seen without an operation.
+        /// The machine's own resource sets.
         /// </summary>
         public IProdResourceSetList ProdResourceSetList
         {

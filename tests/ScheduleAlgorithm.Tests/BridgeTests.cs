@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Netsis.Schedule;
 using ScheduleAlgorithmBridge;
 using Xunit;
 
@@ -18,11 +19,13 @@ namespace ScheduleAlgorithm.Tests
         }
 
         [Fact]
-        public void IsAlgorithmRefusesANameThatLeavesTheSearchDirectory()
+        public void IsAlgorithmRefusesANameThatLeavesTheSearchDirectoryAndFailsOnAMissingFile()
         {
             string dir = TempDir("IUP");
             ArgumentException e = Assert.Throws<ArgumentException>(() => bridge.IsAlgorithm(dir, "..\\Other"));
             Assert.Equal("AlgorithmName", e.ParamName);
+            Assert.Throws<BaseAlgorithmException>(() => bridge.IsAlgorithm(dir, "Missing"));
+            Assert.True(bridge.IsAlgorithm(Engine.AlgorithmDir, "BaseAlgorithm"));
         }
 
         [Fact]

@@ -406,7 +406,7 @@ namespace Algorithm
                 Utility.CheckPreReqQuantiy = Utils.GetOptionValue(ScheduleOptionList, "DontCheckPreReqQuantiy", false);
                 Utility.PlanMaintenanceOfOutOfLifetimeOfProdResource = Utils.GetOptionValue(ScheduleOptionList, "OmruBitenKaynaginBakimPlaniYapilsin", true);
 
-                // Production resources are checked for every policy except prpNone.
+                // Production resources are checked for every policy except H.
                 Utility.ProdResourceControl = (Utility.ProdResourcePolicy != EProdResourcePolicy.H);
                 Utility.RangeDayCount = Utils.GetOptionValue(ScheduleOptionList, "DayRange", 7);
                 Utility.EndlessLoopDayRange = Utility.GetEndLessLoopDayRange(ScheduleData);
