@@ -255,7 +255,7 @@ namespace ScheduleEngine
 
         public ISetupTimeParams NewSetupTimeParamsWithProdResource(string MachineCode, DateTime StartTime, string ProdResourceCode)
         {
-            SetupTimeParams result = new SetupTimeParams { Operation = this, MachineCode = MachineCode, StartTime = StartTime };
+            ISetupTimeParams result = NewSetupTimeParams(MachineCode, StartTime);
             result.AddProdResource(ProdResourceCode);
             return result;
         }

@@ -117,36 +117,22 @@ namespace ScheduleEngine
         }
 
         /// <summary>
-        /// The highest number of this resource in use at one time within [start, end).
+        /// How many of this resource are in use, in each stretch of [start, end) between the starts
+        /// and ends of its usages.
         /// </summary>
-        private double MaxInUse(DateTime start, DateTime end)
-        {
-            List<KeyValuePair<Period, double>> usages = Usages().Where(x => x.Key.Start < end && x.Key.End > start).ToList();
-            return usages.Select(x => x.Key.Start < start ? start : x.Key.Start)
-                         .Select(t => usages.Where(x => x.Key.Start <= t && t < x.Key.End).Sum(x => x.Value))
-                         .DefaultIfEmpty(0).Max();
-        }
-
-        /// <summary>
-        /// The periods in which fewer than Quantity of this resource are free.
-        /// </summary>
-        private IEnumerable<Period> Short(DateTime start, DateTime end, double Quantity)
+        private IEnumerable<KeyValuePair<Period, double>> InUse(DateTime start, DateTime end)
         {
             List<KeyValuePair<Period, double>> usages = Usages().Where(x => x.Key.Start < end && x.Key.End > start).ToList();
             List<DateTime> times = usages.SelectMany(x => new[] { x.Key.Start, x.Key.End }).Where(t => t > start && t < end).Concat(new[] { start, end }).Distinct().OrderBy(t => t).ToList();
             for (int i = 0; i + 1 < times.Count; i++)
             {
-                double inUse = usages.Where(x => x.Key.Start <= times[i] && times[i] < x.Key.End).Sum(x => x.Value);
-                if (Count - inUse < Quantity)
-                {
-                    yield return new Period { Start = times[i], End = times[i + 1] };
-                }
+                yield return new KeyValuePair<Period, double>(new Period { Start = times[i], End = times[i + 1] }, usages.Where(x => x.Key.Start <= times[i] && times[i] < x.Key.End).Sum(x => x.Value));
             }
         }
 
         public IAvailableTimeList AvailableTimesForQuantity(double Quantity)
         {
-            return calendar.With((s, e) => Short(s, e, Quantity).ToList());
+            return calendar.With((s, e) => InUse(s, e).Where(x => Count - x.Value < Quantity).Select(x => x.Key).ToList());
         }
 
         /// <summary>
@@ -160,7 +146,7 @@ namespace ScheduleEngine
             {
                 return 0;
             }
-            return (int)Math.Max(0, Count - MaxInUse(StartTime, EndTime));
+            return (int)Math.Max(0, Count - InUse(StartTime, EndTime).Select(x => x.Value).DefaultIfEmpty(0).Max());
         }
 
         /// <summary>
