@@ -167,7 +167,7 @@ namespace BaseAlgorithm
 
             //pasife gönderilmeyenler arasından
             List<Machine> filteredMachinesNotPassive = MachineList.Where(x => !PassiveMachineAndNewAvailabledatetimeDic.Keys.Any(pssv => pssv.code == x.code)).ToList();
-            if (filteredMachinesNotPassive.Count > 0)
+            if (MachineList.Exists(x => x.OperationProdResourceMachineInfos.Exists(ozz => ozz.isPreRequirementDone)))
             {
                 //pasife gönderilmemiş işi olan linelerin daki preReqDone olan işlerinden
                 filteredMachinesNotPassive = filteredMachinesNotPassive.Where(x => x.OperationProdResourceMachineInfos.Exists(ozz => ozz.isPreRequirementDone)).ToList();

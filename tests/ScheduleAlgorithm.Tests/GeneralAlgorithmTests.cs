@@ -109,5 +109,20 @@ namespace ScheduleAlgorithm.Tests
             ScheduleData without = Engine.Run("BaseAlgorithm", input.Replace("{0}", "H"));
             Assert.Equal("101 05 08:00-05 09:00", Engine.Pieces(without, "J", "TURN"));
         }
+
+        [Fact]
+        public void AMachineParkedUntilItsJobsMayStartIsWokenWhenNoOtherIsLeft()
+        {
+            string jobs = string.Join(", ", new[] { "1", "2", "3" }.Select(n => "{ 'Number': 'P-" + n + "', 'Item': 'A', 'Quantity': 10, 'DeliveryDate': '2026-03-0" + (3 + int.Parse(n)) + @"T12:00:00',
+                'Operations': [ { 'Code': 'TURN', 'Machines': [ { 'Machine': '601', 'RunTime': 6, 'RunTimeUnit': 'tuMinute' } ] } ] }"));
+            ScheduleData data = Engine.Run("BaseAlgorithm", @"{ 'StartDate': '2026-03-02T07:00:00', 'EndDate': '2026-04-02T00:00:00',
+                'Options': { 'SiralamaKriteri': 'alEDD', 'EnErkenTeslimTarihi': '2', 'MRPTedarikPlaniDikkateAlinsin': 'H' },
+                'Machines': [ { 'Code': '601', 'Shifts': [ { 'Days': [ 1, 2, 3, 4, 5 ], 'Start': '08:00', 'End': '16:00' } ] } ],
+                'Jobs': [ " + jobs + " ] }");
+
+            Assert.Equal("601 02 12:00-02 13:00", Engine.Pieces(data, "P-1", "TURN"));
+            Assert.Equal("601 03 12:00-03 13:00", Engine.Pieces(data, "P-2", "TURN"));
+            Assert.Equal("601 04 12:00-04 13:00", Engine.Pieces(data, "P-3", "TURN"));
+        }
     }
 }
