@@ -21,6 +21,11 @@ namespace ScheduleEngine
     {
         public DateTime Start;
         public DateTime End;
+        /// <summary>
+        /// The share of the capacity in use in the period, in percent: all of it for a period off
+        /// or busy, unless the busy function says less.
+        /// </summary>
+        public double Used = 100;
     }
 
     public class AvailableTime : IAvailableTime
@@ -42,7 +47,8 @@ namespace ScheduleEngine
 
     /// <summary>
     /// A calendar: the periods of its shifts, less its days off, less the periods a busy function
-    /// names (for a resource: where too few of it are free).
+    /// names (for a resource: where too few of it are free; for a machine: what its schedule fills).
+    /// A period only partly in use stays, with the share left as its Count.
     /// </summary>
     public class Calendar : IAvailableTimeList
     {
@@ -71,7 +77,7 @@ namespace ScheduleEngine
                 {
                     end = end.AddDays(1);
                 }
-                result.Add(new Period { Start = start, End = end });
+                result.Add(new Period { Start = start, End = end, Used = 0 });
             }
             foreach (Period off in Off.Concat(result.Count > 0 ? Busy(result.First().Start, result.Last().End) : Enumerable.Empty<Period>()).ToList())
             {
@@ -89,11 +95,29 @@ namespace ScheduleEngine
             }
             if (off.Start > p.Start)
             {
-                yield return new Period { Start = p.Start, End = off.Start };
+                yield return new Period { Start = p.Start, End = off.Start, Used = p.Used };
+            }
+            if (p.Used + off.Used < 100)
+            {
+                yield return new Period { Start = off.Start > p.Start ? off.Start : p.Start, End = off.End < p.End ? off.End : p.End, Used = p.Used + off.Used };
             }
             if (off.End < p.End)
             {
-                yield return new Period { Start = off.End, End = p.End };
+                yield return new Period { Start = off.End, End = p.End, Used = p.Used };
+            }
+        }
+
+        /// <summary>
+        /// How much of the usages is in use, in each stretch of [start, end) between their starts
+        /// and ends.
+        /// </summary>
+        public static IEnumerable<KeyValuePair<Period, double>> InUse(IEnumerable<KeyValuePair<Period, double>> all, DateTime start, DateTime end)
+        {
+            List<KeyValuePair<Period, double>> usages = all.Where(x => x.Key.Start < end && x.Key.End > start).ToList();
+            List<DateTime> times = usages.SelectMany(x => new[] { x.Key.Start, x.Key.End }).Where(t => t > start && t < end).Concat(new[] { start, end }).Distinct().OrderBy(t => t).ToList();
+            for (int i = 0; i + 1 < times.Count; i++)
+            {
+                yield return new KeyValuePair<Period, double>(new Period { Start = times[i], End = times[i + 1] }, usages.Where(x => x.Key.Start <= times[i] && times[i] < x.Key.End).Sum(x => x.Value));
             }
         }
 
@@ -113,7 +137,7 @@ namespace ScheduleEngine
                 Period p = PeriodsOfDay(BaseTime.Date.AddDays(i)).FirstOrDefault(x => x.End > BaseTime);
                 if (p != null)
                 {
-                    return new AvailableTime(p.Start > BaseTime ? p.Start : BaseTime, p.End, 100);
+                    return new AvailableTime(p.Start > BaseTime ? p.Start : BaseTime, p.End, 100 - p.Used);
                 }
             }
             return null;
@@ -138,7 +162,7 @@ namespace ScheduleEngine
                 Period p = PeriodsOfDay(BaseTime.Date.AddDays(i)).LastOrDefault(x => x.Start < BaseTime);
                 if (p != null)
                 {
-                    return new AvailableTime(p.Start, p.End < BaseTime ? p.End : BaseTime, 100);
+                    return new AvailableTime(p.Start, p.End < BaseTime ? p.End : BaseTime, 100 - p.Used);
                 }
             }
             return null;

@@ -1,7 +1,7 @@
 // Stand-in for the host scheduling engine's machines (the engine is a desktop program that is not
 // here): each machine of the input file with its calendar, and the view of it that an operation
 // sees, with that operation's run time. What is scheduled on a machine is read from the schedule
-// records the algorithm saves.
+// records the algorithm saves, and its available times leave out what those records fill.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,6 +109,7 @@ namespace ScheduleEngine
 
         internal ScheduleData Data;
         internal Calendar Calendar;
+        internal Calendar Available;
         internal WorkCenter Center;
         internal MachineInfo Info;
 
@@ -116,6 +117,8 @@ namespace ScheduleEngine
         {
             Data = data;
             Calendar = new Calendar { Shifts = Shifts, Off = Off, Origin = data.StartDate };
+            Available = Calendar.With((s, e) => Calendar.InUse(Records.Select(x => new KeyValuePair<Period, double>(new Period { Start = x.StartDateForAvailability, End = x.EndDateForAvailability }, Share(x))), s, e)
+                .Where(x => x.Value > 0).Select(x => new Period { Start = x.Key.Start, End = x.Key.End, Used = x.Value }).ToList());
             Center = data.WorkCenters.FirstOrDefault(x => x.Code == WorkCenter) ?? new WorkCenter { Code = WorkCenter ?? "" };
             Info = new MachineInfo { Code = Code, PurchasingDate = PurchasingDate, UnitCost = UnitCost };
             Departures.ForEach(x => x.Reverse = Arrivals);
@@ -129,6 +132,27 @@ namespace ScheduleEngine
         internal IEnumerable<JobScheduleInfo> Records
         {
             get { return Data.Records.Where(x => x.MachineCode == Code && x.UseForAvailability); }
+        }
+
+        /// <summary>
+        /// The share of the machine, in percent, that a record uses, as the algorithms write and read
+        /// it: a manual assembly record gives it, an oven or boiler record fills it by its quantity,
+        /// a multi-processor record by its processors; a record on any other machine fills it.
+        /// </summary>
+        private double Share(JobScheduleInfo jsi)
+        {
+            switch (Type)
+            {
+                case TMachineType.mtManuelAssembly:
+                    return jsi.UsingProcessorCount;
+                case TMachineType.mtOven:
+                case TMachineType.mtBoiler:
+                    return 100 * jsi.OperationQuantity / (jsi.Operation.Machines.FirstOrDefault(x => x.Machine == Code)?.ProductionQuantity ?? ProductionQuantity);
+                case TMachineType.mtMultipleProcessor:
+                    return 100 * jsi.UsingProcessorCount / ProcessorCount;
+                default:
+                    return 100;
+            }
         }
     }
 
@@ -202,7 +226,7 @@ namespace ScheduleEngine
         public int MaxProdResourceCount { get; set; }
         public bool WorkDifferentProductOnBoiler { get { return Data.WorkDifferentProductOnBoiler; } }
         public TGroupingOptionOnBoilerType GroupingOptionOnBoilerType { get { return Data.GroupingOptionOnBoilerType; } }
-        public IAvailableTimeList AvailableTimes { get { return Data.Calendar; } }
+        public IAvailableTimeList AvailableTimes { get { return Data.Available; } }
         public IMachineInfo MachineInfo { get { return Data.Info; } }
         public IWorkCenter WorkCenter { get { return Data.Center; } }
         public IRobotProductSetList RobotProductSetList { get { return Data.RobotProductSets; } }

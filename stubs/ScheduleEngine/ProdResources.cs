@@ -122,12 +122,7 @@ namespace ScheduleEngine
         /// </summary>
         private IEnumerable<KeyValuePair<Period, double>> InUse(DateTime start, DateTime end)
         {
-            List<KeyValuePair<Period, double>> usages = Usages().Where(x => x.Key.Start < end && x.Key.End > start).ToList();
-            List<DateTime> times = usages.SelectMany(x => new[] { x.Key.Start, x.Key.End }).Where(t => t > start && t < end).Concat(new[] { start, end }).Distinct().OrderBy(t => t).ToList();
-            for (int i = 0; i + 1 < times.Count; i++)
-            {
-                yield return new KeyValuePair<Period, double>(new Period { Start = times[i], End = times[i + 1] }, usages.Where(x => x.Key.Start <= times[i] && times[i] < x.Key.End).Sum(x => x.Value));
-            }
+            return Calendar.InUse(Usages(), start, end);
         }
 
         public IAvailableTimeList AvailableTimesForQuantity(double Quantity)

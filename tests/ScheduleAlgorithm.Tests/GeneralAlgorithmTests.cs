@@ -111,6 +111,34 @@ namespace ScheduleAlgorithm.Tests
         }
 
         [Fact]
+        public void AJobGoesToTheIdleAlternativeWhenItsFirstMachineIsTaken()
+        {
+            ScheduleData data = Engine.Run("BaseAlgorithm", @"{ 'StartDate': '2026-03-02T07:00:00', 'EndDate': '2026-04-02T00:00:00', 'Options': { 'SiralamaKriteri': 'alEDD' },
+                'Machines': [ { 'Code': '301', 'Shifts': [ { 'Days': [ 1, 2, 3, 4, 5 ], 'Start': '08:00', 'End': '16:00' } ] },
+                              { 'Code': '302', 'Shifts': [ { 'Days': [ 1, 2, 3, 4, 5 ], 'Start': '08:00', 'End': '16:00' } ] } ],
+                'Jobs': [ { 'Number': 'J-1', 'Item': 'LONG', 'Quantity': 60, 'DeliveryDate': '2026-03-03T12:00:00',
+                            'Operations': [ { 'Code': 'TURN', 'Machines': [ { 'Machine': '301', 'RunTime': 4, 'RunTimeUnit': 'tuMinute' }, { 'Machine': '302', 'RunTime': 4, 'RunTimeUnit': 'tuMinute' } ] } ] },
+                          { 'Number': 'J-3', 'Item': 'MID', 'Quantity': 20, 'DeliveryDate': '2026-03-02T12:00:00',
+                            'Operations': [ { 'Code': 'TURN', 'Machines': [ { 'Machine': '301', 'RunTime': 3, 'RunTimeUnit': 'tuMinute' } ] } ] } ] }");
+
+            Assert.Equal("301 02 08:00-02 09:00", Engine.Pieces(data, "J-3", "TURN"));
+            Assert.Equal("302 02 08:00-02 12:00", Engine.Pieces(data, "J-1", "TURN"));
+        }
+
+        [Fact]
+        public void AnOvenTakesLoadsTogetherUpToItsQuantity()
+        {
+            string jobs = string.Join(", ", new[] { "1", "2", "3" }.Select(n => "{ 'Number': 'O-" + n + "', 'Item': 'A', 'Quantity': 5, 'DeliveryDate': '2026-03-0" + (2 + int.Parse(n)) + "T12:00:00', 'Operations': [ { 'Code': 'BAKE', 'Machines': [ { 'Machine': '701' } ] } ] }"));
+            ScheduleData data = Engine.Run("BaseAlgorithm", @"{ 'StartDate': '2026-03-02T07:00:00', 'EndDate': '2026-04-02T00:00:00', 'Options': { 'SiralamaKriteri': 'alEDD' },
+                'Machines': [ { 'Code': '701', 'Type': 'mtOven', 'ProductionQuantity': 10, 'RunTime': 60, 'Shifts': [ { 'Days': [ 1, 2, 3, 4, 5 ], 'Start': '08:00', 'End': '16:00' } ] } ],
+                'Jobs': [ " + jobs + " ] }");
+
+            Assert.Equal("701 02 08:00-02 09:00", Engine.Pieces(data, "O-1", "BAKE"));
+            Assert.Equal("701 02 08:00-02 09:00", Engine.Pieces(data, "O-2", "BAKE"));
+            Assert.Equal("701 02 09:00-02 10:00", Engine.Pieces(data, "O-3", "BAKE"));
+        }
+
+        [Fact]
         public void AMachineParkedUntilItsJobsMayStartIsWokenWhenNoOtherIsLeft()
         {
             string jobs = string.Join(", ", new[] { "1", "2", "3" }.Select(n => "{ 'Number': 'P-" + n + "', 'Item': 'A', 'Quantity': 10, 'DeliveryDate': '2026-03-0" + (3 + int.Parse(n)) + @"T12:00:00',
