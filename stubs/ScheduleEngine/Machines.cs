@@ -147,7 +147,7 @@ namespace ScheduleEngine
                     return jsi.UsingProcessorCount;
                 case TMachineType.mtOven:
                 case TMachineType.mtBoiler:
-                    return 100 * jsi.OperationQuantity / (jsi.Operation.Machines.FirstOrDefault(x => x.Machine == Code)?.ProductionQuantity ?? ProductionQuantity);
+                    return 100 * jsi.OperationQuantity / (jsi.Operation.MachineViews.FirstOrDefault(x => x.Code == Code)?.ProductionQuantity ?? ProductionQuantity);
                 case TMachineType.mtMultipleProcessor:
                     return 100 * jsi.UsingProcessorCount / ProcessorCount;
                 default:
