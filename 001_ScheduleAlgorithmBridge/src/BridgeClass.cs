@@ -110,8 +110,17 @@ namespace ScheduleAlgorithmBridge
                 foreach (string fname in Directory.EnumerateFiles(SearchDirectory, "*.dll", SearchOption.TopDirectoryOnly))
                 {
                     Uri uri = new Uri(fname);
+                    bool isAlgorithm;
+                    try
+                    {
+                        isAlgorithm = isTypeOfBaseSchedulealgorithm(uri.LocalPath);
+                    }
+                    catch (BaseAlgorithmException)
+                    {
+                        continue;
+                    }
 
-                    if (isTypeOfBaseSchedulealgorithm(uri.LocalPath))
+                    if (isAlgorithm)
                     {
                         string AlgorithmName = Uri.UnescapeDataString(uri.Segments[uri.Segments.Length - 1]);
                         AlgorithmName = AlgorithmName.Replace(".dll", string.Empty);

@@ -33,6 +33,7 @@ namespace ScheduleAlgorithm.Tests
         {
             string iup = TempDir("IUP");
             File.Copy(typeof(BridgeClass).Assembly.Location, Path.Combine(iup, "ScheduleAlgorithmBridge.dll"));
+            File.WriteAllText(Path.Combine(iup, "Native.dll"), "not an assembly");
             Assert.Equal("", bridge.GetAlgorithmList(iup));
             Assert.Equal(new[] { "Algorithm", "BaseAlgorithm" }, bridge.GetAlgorithmList(Engine.AlgorithmDir).Split(new[] { "|#|" }, StringSplitOptions.None).OrderBy(x => x));
 
