@@ -214,8 +214,20 @@ namespace Algorithm
                     if (!SchedulePinned)
                     {
                         newList = AvailableOprmiList.Where(x => !x.OperationItem.isFixed).ToList();
-                        // Min throws on an empty sequence, so this line assumes at least one
-                        // non-fixed candidate is available whenever no fixed job was placed.
+                        // When no non-fixed candidate is available, machine clocks are advanced
+                        // to the next moment with a free worker and the loop starts again.
+                        if (newList.Count == 0)
+                        {
+                            DateTime nextAvailableTime = CalculateNewAvailableTimeForWorkerNeeds(MachineList, firstAvailableMachine.availableTime, EmployeeUsages);
+                            foreach (Machine m in MachineList)
+                            {
+                                if (m.availableTime < nextAvailableTime)
+                                {
+                                    m.availableTime = nextAvailableTime;
+                                }
+                            }
+                            continue;
+                        }
                         DateTime minDueDateTime = newList.Min(x => x.Job.ProductionOrder.Clc_DeliveryDate);
                         // Only machines that hold at least one candidate with the earliest
                         // delivery date stay in play; all candidates of such a machine are kept,
@@ -403,7 +415,7 @@ namespace Algorithm
                 else
                     Utility.CheckMetarialRequirementPlan = Utils.GetOptionValue(ScheduleOptionList, "MRPTedarikPlaniDikkateAlinsin", true);
                 Utility.EarliestPlaningDayCount = Utils.GetOptionValue(ScheduleOptionList, "EnErkenTeslimTarihi", 0);
-                Utility.CheckPreReqQuantiy = Utils.GetOptionValue(ScheduleOptionList, "DontCheckPreReqQuantiy", false);
+                Utility.CheckPreReqQuantiy = !Utils.GetOptionValue(ScheduleOptionList, "DontCheckPreReqQuantiy", false);
                 Utility.PlanMaintenanceOfOutOfLifetimeOfProdResource = Utils.GetOptionValue(ScheduleOptionList, "OmruBitenKaynaginBakimPlaniYapilsin", true);
 
                 // Production resources are checked for every policy except H.
