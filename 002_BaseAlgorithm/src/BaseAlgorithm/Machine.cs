@@ -593,9 +593,9 @@ namespace BaseAlgorithm
                 {
                     foreach (List<List<ProdResourceClass>> list2 in ListOfList)
                     {
-                        // While no candidate exists yet, the current pair's combinations start the
+                        // For the first pair, the current pair's combinations start the
                         // product. Each one becomes a fresh candidate.
-                        if (OprmiResult.Count() == 0)
+                        if (list2 == ListOfList[0])
                         {
                             foreach (List<ProdResourceClass> pRcItem in list2)
                             {
