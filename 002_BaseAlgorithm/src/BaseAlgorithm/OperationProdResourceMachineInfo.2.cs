@@ -214,8 +214,8 @@ namespace BaseAlgorithm
             double dSpanTotal = 0;
             DateTime dtNext = BaseTime;
             // A run time of zero or less skips the loop, leaves the list empty and leads to the
-            // exception below. A null slice throws at once, so the loop cannot spin without
-            // progress.
+            // exception below. A null or empty slice throws at once, so the loop cannot spin
+            // without progress.
             while (dSpanTotal < RunTimeAsMilliSecond)
             {
 
@@ -223,7 +223,7 @@ namespace BaseAlgorithm
 
 
                 avtItem = IntersectAvailableTimeOfMachineAndProdResources(dtNext, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     // Both branches do the same thing, so the first slice and later slices are
                     // handled alike.
@@ -280,7 +280,7 @@ namespace BaseAlgorithm
 
 
                 avtItem = IntersectAvailableTimeOfMachineAndProdResources(dtNext, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     dSpanTotal = dSpanTotal + avtItem.TotalMilliSeconds;
                     atList.Add(avtItem);
@@ -375,7 +375,7 @@ namespace BaseAlgorithm
 
 
                 avtItem = IntersectAvailableTimeOfMachineAndProdResources(dtNext, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     dSpanTotal = dSpanTotal + avtItem.TotalMilliSeconds;
                     dQtyAsPercentAsMach = dQtyAsPercentAsMach + avtItem.Percentage;
@@ -413,7 +413,7 @@ namespace BaseAlgorithm
                     {
                         avtItem = IntersectAvailableTimeOfMachineAndProdResources(avtItem.EndTime, ScheduleInfoType);
 
-                        if (avtItem != null)
+                        if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                         {
                             dSpanTotal = dSpanTotal + avtItem.TotalMilliSeconds;
                             atList.Add(avtItem);
@@ -503,7 +503,7 @@ namespace BaseAlgorithm
 
 
                 avtItem = IntersectAvailableTimeOfMachineAndProdResources(dtNext, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     dSpanTotal = dSpanTotal + avtItem.TotalMilliSeconds;
                     atList.Add(avtItem);
@@ -551,7 +551,7 @@ namespace BaseAlgorithm
 
 
                 avtItem = IntersectAvailableTimeOfMachineAndProdResources(dtNext, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     dSpanTotal = dSpanTotal + avtItem.TotalMilliSeconds;
                     atList.Add(avtItem);
@@ -610,7 +610,7 @@ namespace BaseAlgorithm
 
 
                 avtItem = IntersectAvailableTimeOfMachineAndProdResources(dtNext, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     // mcx records this boiler run. Its start is reset after the first slice may
                     // have been stretched, and its end is set once the run is trimmed.
@@ -658,7 +658,7 @@ namespace BaseAlgorithm
                     {
                         avtItem = IntersectAvailableTimeOfMachineAndProdResources(avtItem.EndTime, ScheduleInfoType);
 
-                        if (avtItem != null)
+                        if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                         {
 
                             avtItem.Quantity = dQtyAsMach;
@@ -871,10 +871,10 @@ namespace BaseAlgorithm
                                                             else
                                                             {
                                                                 returnValue.StartTime = returnValue.StartTime > grStartTime ? returnValue.StartTime : grStartTime;
-                                                                // The end keeps the machine end when it is earlier
+                                                                // The end keeps the slice end when it is earlier
                                                                 // than the span end, otherwise it takes the span
                                                                 // end. This narrows to the overlap.
-                                                                returnValue.EndTime = returnValue.EndTime < grEndTime ? mtimec.EndTime : grEndTime;
+                                                                returnValue.EndTime = returnValue.EndTime < grEndTime ? returnValue.EndTime : grEndTime;
                                                             }
                                                         }
                                                     }
@@ -887,7 +887,7 @@ namespace BaseAlgorithm
                                             else
                                             {
                                                 returnValue.StartTime = returnValue.StartTime > grStartTime ? returnValue.StartTime : grStartTime;
-                                                returnValue.EndTime = returnValue.EndTime < grEndTime ? mtimec.EndTime : grEndTime;
+                                                returnValue.EndTime = returnValue.EndTime < grEndTime ? returnValue.EndTime : grEndTime;
                                             }
                                             // The group handled this employee, so the plain
                                             // resource check below is skipped. If no group slice
@@ -936,7 +936,7 @@ namespace BaseAlgorithm
                                                     // starts and the earlier of the two ends. Each
                                                     // resource can only shrink the slice.
                                                     returnValue.StartTime = returnValue.StartTime > pritimec.StartTime ? returnValue.StartTime : pritimec.StartTime;
-                                                    returnValue.EndTime = returnValue.EndTime < pritimec.EndTime ? mtimec.EndTime : pritimec.EndTime;
+                                                    returnValue.EndTime = returnValue.EndTime < pritimec.EndTime ? returnValue.EndTime : pritimec.EndTime;
                                                 }
 
                                             }
@@ -949,6 +949,11 @@ namespace BaseAlgorithm
 
 
 
+                        }
+                        else
+                        {
+                            returnValue.StartTime = BaseTime;
+                            returnValue.EndTime = BaseTime;
                         }
 
 
