@@ -64,8 +64,8 @@ namespace BaseAlgorithm
                             {
                                 var scl = Utility.NextDepartureSubContractorLogisticAfterTime(MachineItem.Machine, tmpStartTime);
                                 ISubcontractorLogisticList SubcontractorLogList = scl.ReverseSubcontractorLogisticList;
-                                // When no departure exists, nothing is placed and tmpQuantity is
-                                // unchanged. The while loop then repeats with the same start.
+                                // When no departure exists, no common window can be found and an
+                                // exception is thrown.
                                 if (SubcontractorLogList.SubcontractorLogisticCount > 0)
                                 {
                                     DateTime endtime = Utility.GetDateFromSubContractorLogisticAfterTime(SubcontractorLogList.GetSubcontractorLogistic(0), tmpStartTime);
@@ -99,6 +99,10 @@ namespace BaseAlgorithm
                                     {
                                         throw new BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı", "FindCandidateJobUsageAndAvailableTimesForInfinitySubcontractor");
                                     }
+                                }
+                                else
+                                {
+                                    throw new BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı", "FindCandidateJobUsageAndAvailableTimesForInfinitySubcontractor");
                                 }
                             }
                             else
@@ -317,6 +321,16 @@ namespace BaseAlgorithm
                         if (howManyAvailable > pOldMachineProcessorCount)
                         {
                             procCountChanged = true;
+                        }
+                    }
+                    else
+                    {
+                        foreach (ProdResourceClass pr in this.ProdResourceItems)
+                        {
+                            if (!pr.JustForSetupTime)
+                            {
+                                pr.SetRequiredProdResourceCount(pr.RequiredProdResourceCount * pOldMachineProcessorCount, false);
+                            }
                         }
                     }
                     // Fixed is set before the recursive call. The later branch clears it again
