@@ -1447,7 +1447,7 @@ namespace BaseAlgorithm
                                                             break;
                                                         }
                                                         avt = item.Key.AvailableTimeList.GetNextAvailableTimeAfterTime(jsi.EndDate);
-                                                        opr = item.Key.SampleMachine.OperationAfterTime(avt.StartTime);
+                                                        opr = avt != null ? item.Key.SampleMachine.OperationAfterTime(avt.StartTime) : null;
                                                     }
                                                     if (avt != null)
                                                         item.Key.availableTime = avt.StartTime;
@@ -1490,7 +1490,7 @@ namespace BaseAlgorithm
                                                         if (jsi != null)
                                                         {
                                                             avt = tmpMachine.AvailableTimeList.GetNextAvailableTimeAfterTime(jsi.EndDate);
-                                                            opr = tmpMachine.SampleMachine.OperationAfterTime(avt.StartTime);
+                                                            opr = avt != null ? tmpMachine.SampleMachine.OperationAfterTime(avt.StartTime) : null;
                                                         }
                                                         else
                                                             break;
@@ -1750,7 +1750,7 @@ namespace BaseAlgorithm
                                                     {
                                                         tmpEGropu2.AddMachine(item3);
                                                     }
-                                                    tmpEGropu2.AvailableTimeList.AddRange(oprmi.AvailableTimeItems.Where(x => x.StartTime < tmpEmpUsage.EndTime).ToList());
+                                                    tmpEGropu2.AvailableTimeList.AddRange(oprmi.AvailableTimeItems.Where(x => x.StartTime < eu.EndTime).ToList());
                                                     eu.Group = tmpEGropu2;
                                                     oprmi.Group = tmpEGropu2;
                                                 }
@@ -2866,7 +2866,7 @@ namespace BaseAlgorithm
             //Fason için bu metot çalışıyorsa bakılan operasyondaki makinenin subcontractormı olduğu argümanla bilindiğinden makineye subcontractor mı diye bakmıyorum
             DateTime nextDateofSubContractor = pDate;
 
-            nextDateofSubContractor = GetDateFromSubContractorLogisticAfterTime(preSubContractorLogistic, pDate);
+            nextDateofSubContractor = preSubContractorLogistic != null ? GetDateFromSubContractorLogisticBeforeTime(preSubContractorLogistic, pDate) : pDate;
 
             IAvailableTime avt = pAvailableTimeList.GetNextAvailableTimeAfterTime(nextDateofSubContractor);
             if (avt != null)
