@@ -403,7 +403,7 @@ namespace BaseAlgorithm
                             StartDate = EndTime;
 
                             //Artık StartTime'dan EndTime'a kadar olan zaman dilimi hazırlık süresi olarak kaydediliyor
-                            AddNewScheduleInfo(JobOperation, Machine.Code, ProdResourceSetNo, Empty.StartTime, Empty.EndTime,0, TScheduleInfoType.sitSetupTime);
+                            AddNewScheduleInfo(JobOperation, Machine.Code, ProdResourceSetNo, Empty.StartTime, EndTime,0, TScheduleInfoType.sitSetupTime);
                         }
                         else
                         {
@@ -440,8 +440,8 @@ namespace BaseAlgorithm
 
                         // Each run slice gets a share of the quantity in proportion to its time.
                         // Example: 40 of 100 min on 50 units gives 20. The recorded end is the
-                        // slot's own end, not the shortened EndTime.
-                        AddNewScheduleInfo(JobOperation, Machine.Code, ProdResourceSetNo, nextAvailableTime.StartTime, nextAvailableTime.EndTime, (JobOperation.OperationQuantity * ((EndTime - StartTime).TotalMilliseconds)) / requiredProductionTotalTimeAsMilliSeconds, TScheduleInfoType.sitSchedule);
+                        // shortened EndTime.
+                        AddNewScheduleInfo(JobOperation, Machine.Code, ProdResourceSetNo, nextAvailableTime.StartTime, EndTime, (JobOperation.OperationQuantity * ((EndTime - StartTime).TotalMilliseconds)) / requiredProductionTotalTimeAsMilliSeconds, TScheduleInfoType.sitSchedule);
                     }
 
                     //Planlama işleminde UsedCandidateJobList dolduruluyor
@@ -1472,7 +1472,7 @@ namespace BaseAlgorithm
                                         result.Add(candidateUsage);
                                         totalQuantity -= QuantityToNextOperationAsQuUnit1;
                                     }
-                                    if (i == scheduleInfoList.JobScheduleInfoCount - 1 && CompareValue(totalQuantity, 0) == 1)
+                                    if (IsLastLotPieceOnMachine(scheduleInfoList, i, activeJobOperationMachine.Code) && CompareValue(totalQuantity, 0) == 1)
                                     {
                                         candidateUsage = new CandidateUsageClass(activeJob, activeJobOperation, activeJobOperationMachine.Code, scheduleInfo.UsingProcessorCount);
                                         candidateUsage.StartDate = startDate;
@@ -1631,7 +1631,7 @@ namespace BaseAlgorithm
                                             result.Add(candidateUsage);
                                             totalQuantity -= QuantityToNextOperationAsQuUnit1;
                                         }
-                                        if (i == scheduleInfoList.JobScheduleInfoCount - 1 && CompareValue(totalQuantity, 0) == 1)
+                                        if (IsLastLotPieceOnMachine(scheduleInfoList, i, activeJobOperationMachine.Code) && CompareValue(totalQuantity, 0) == 1)
                                         {
                                             candidateUsage = new CandidateUsageClass(activeJob, activeJobOperation, activeJobOperationMachine.Code, scheduleInfo.UsingProcessorCount);
                                             candidateUsage.StartDate = startDate;
@@ -1674,6 +1674,19 @@ namespace BaseAlgorithm
             }
         }
 
+        private static bool IsLastLotPieceOnMachine(IJobScheduleInfoList list, int index, string machineCode)
+        {
+            for (int k = index + 1; k < list.JobScheduleInfoCount; k++)
+            {
+                IJobScheduleInfo jsi = list.GetScheduleInfo(k);
+                if (jsi != null && jsi.MachineCode == machineCode && jsi.ScheduleInfoType == TScheduleInfoType.sitSchedule && !jsi.IsUAKRecord)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         /// <summary>
         /// UAK kayıtlarında kullanılabilir miktar var ise tek bir aday parça olarak listeye ekler
         /// </summary>
@@ -1703,9 +1716,8 @@ namespace BaseAlgorithm
                                 // The combined UAK block stretches to the earliest start of all
                                 // UAK slices.
                                 uakCandidateUsage.StartDate = uakCandidateUsage.StartDate > scheduleInfo.StartDate ? scheduleInfo.StartDate : uakCandidateUsage.StartDate;
-                                // The end is moved only when a slice starts after the current end;
-                                // slices that overlap it do not extend the end.
-                                uakCandidateUsage.EndDate = uakCandidateUsage.EndDate < scheduleInfo.StartDate ? scheduleInfo.EndDate : uakCandidateUsage.EndDate;
+                                // The end stretches to the latest end of all UAK slices.
+                                uakCandidateUsage.EndDate = uakCandidateUsage.EndDate < scheduleInfo.EndDate ? scheduleInfo.EndDate : uakCandidateUsage.EndDate;
                             }
                         }
                     }
