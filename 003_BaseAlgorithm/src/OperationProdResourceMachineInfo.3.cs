@@ -46,9 +46,8 @@ namespace BaseAlgorithm
                                 "IntersectAvailableTimeOfMachineAndProdResources", ex); 
                         }
                         
-                        // When the machine has no window after BaseTime, the loop ends with the
-                        // window as it stands. On the first pass that is the zero-length window at
-                        // BaseTime built above.
+                        // When the machine has no window after BaseTime, the loop ends with a
+                        // zero-length window at BaseTime.
                         if (pMachineAvailableTime != null)
                         {
                             AvailableTime.StartTime = pMachineAvailableTime.StartTime;
@@ -109,6 +108,11 @@ namespace BaseAlgorithm
                                 }
                             }
 
+                        }
+                        else
+                        {
+                            AvailableTime.StartTime = BaseTime;
+                            AvailableTime.EndTime = BaseTime;
                         }
                     }
                 }
@@ -489,7 +493,7 @@ namespace BaseAlgorithm
                 {
                     AvailableTimeClass a_Time;
                     a_Time = IntersectAvailableTimeOfMachineAndProdResources(BaseTimeTemp, ScheduleInfoType);                  
-                    if (a_Time != null)
+                    if (a_Time != null && a_Time.EndTime > BaseTimeTemp)
                     {
                         OprTotalRunTimeAsMilliSecond = OprTotalRunTimeAsMilliSecond + a_Time.TotalMilliSeconds;
 
@@ -555,7 +559,7 @@ namespace BaseAlgorithm
                 {
 
                     AvailableTimeClass a_Time = IntersectAvailableTimeOfMachineAndProdResources(tmpBaseTime, ScheduleInfoType);
-                    if( a_Time != null)
+                    if( a_Time != null && a_Time.EndTime > tmpBaseTime)
                     {
                         // A window starting at or after EndTime is dropped. Its end is then the
                         // next base time, which is not before EndTime, so the loop stops.
