@@ -196,6 +196,7 @@ namespace BaseAlgorithm
                                     // must also make the pair's item and config with the same
                                     // operation code, and have no larger quantity.
                                     OperationProdResourceMachineInfo tmpItem = OperationProdResourceMachineInfoList.Where(x =>
+                                            (!tmpSimmultaneouslyProductJobOperationsList.Contains(x)) &&
                                             (!x.OperationItem.isFixed) &&
                                             (x.isPreRequirementDone) &&
                                             (x.MinStartTime <= this.StartTime) &&
