@@ -536,6 +536,7 @@ namespace BaseAlgorithm
                     this.ClonePreReqCadideJobUsageDic(preReqCandidaJobUsageDic, preReqCandidaJobUsageDic_);
 
 
+                    fillFirstDay = true;
                     while (Utils.CompareValue(pProducibleQuantity, 0) != 0)
                     {
                         if (!CalculateSetupTimeAndFindAvailableTimes(globalAvailableTimeItems, activeJobOperationMachine,
@@ -588,9 +589,9 @@ namespace BaseAlgorithm
                         findFirstSpaceNewDay = false;
                         List<AvailableTimeClass> availableTimeItems = FindIntersectAvailableTimesOfRuntime(operationRunTimeAsMilliSecond, producibleQuantityOfLot, ref MinStartTime,
                             forFirstTimeFlag, ref findFirstSpaceNewDay, TScheduleInfoType.sitSchedule, fillFirstDay);
-                        // Cleared after the first search, even if that search is later restarted,
-                        // so any restart uses the continuous-part run time.
-                        fillFirstDay = false;
+                        // Cleared once a lot is accepted. A lot that spills into a new day restarts
+                        // the placement from the first lot, which again uses the full pass time.
+                        fillFirstDay = findFirstSpaceNewDay;
                         if (!findFirstSpaceNewDay)
                         {
                             if (forFirstTimeFlag)
