@@ -521,7 +521,7 @@ namespace BaseAlgorithm
 
         private DateTime GetTopProductJobDueDate()
         {
-            return GetDueDate(Job.TopProductJob);
+            return GetDueDate(Job.TopProductJob ?? Job);
         }
 
         /// <summary>
@@ -533,11 +533,11 @@ namespace BaseAlgorithm
         {
             if (Utility.IsemrindenOncelikOkunsun || Utility.SiparistenOncelikOkunsun || Utility.PlanKayitlarindanOncelikOkunsun)
             {
-                return Job.ProductionOrder.Clc_DeliveryDate;
+                return pJob.ProductionOrder.Clc_DeliveryDate;
             }
             else
             {
-                return Job.ProductionOrder.DeliveryDate;
+                return pJob.ProductionOrder.DeliveryDate;
             }
         }
 
