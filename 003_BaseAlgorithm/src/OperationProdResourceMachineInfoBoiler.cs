@@ -75,8 +75,7 @@ namespace BaseAlgorithm
 
 							// With infinite capacity and zero run time, the duration comes from
 							// the next departure logistic and not from run time. If no logistic is
-							// found, this pass places nothing and the loop tries again with the
-							// same dtFirst.
+							// found, BaseAlgorithmException is thrown.
 							if ((machine.InfinityCapacity) && (machine.RunTime == 0))
 							{
 								//Başlangıç zamanı ve gidiş lojistiği bulunuyor
@@ -122,6 +121,10 @@ namespace BaseAlgorithm
 									{
 										throw new BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı", "FindCandidateJobUsageAndAvailableTimesForInfinitySubcontractor");
 									}
+								}
+								else
+								{
+									throw new BaseAlgorithmException("Makine ve kaynaklar için ortak uygun zaman bulunamadı", "FindCandidateJobUsageAndAvailableTimesForInfinitySubcontractor");
 								}
 							}
 							else
@@ -341,6 +344,16 @@ namespace BaseAlgorithm
 
 						if (dbMaxProcessorCountOfMachine > pOldMachineProcessorCount)
 							needFindAvt = true;
+					}
+					else
+					{
+						foreach (var c in ProdResourceItems)
+						{
+							if (!c.JustForSetupTime)
+							{
+								c.SetRequiredProdResourceCount(c.RequiredProdResourceCount * pOldMachineProcessorCount, false);
+							}
+						}
 					}
 
 					// This is marked fixed, so a later call reuses ManuelAssemblyProcessorCount
