@@ -66,7 +66,7 @@ namespace BaseAlgorithm
                                                     if (jobScheduleInfo == null) //hata çıkmaktansa güncelleme işlemi yarım kalsın diyt break yapıyoum daha iyi hata mesajı dönüp çıkılabilir.
                                                         break;
                                                     nextAvailableTime = machineNAD.Key.AvailableTimeList.GetNextAvailableTimeAfterTime(jobScheduleInfo.EndDate); //şu an üzerinde işlem olan iş olması gerekiyordu
-                                                    OperationOnMachine = machineNAD.Key.SampleMachine.OperationAfterTime(nextAvailableTime.StartTime);
+                                                    OperationOnMachine = nextAvailableTime != null ? machineNAD.Key.SampleMachine.OperationAfterTime(nextAvailableTime.StartTime) : null;
                                                 }
                                                 if (nextAvailableTime != null)
                                                     machineNAD.Key.availableTime = nextAvailableTime.StartTime;
@@ -106,7 +106,7 @@ namespace BaseAlgorithm
                                                     if (jobScheduleInfo == null) //hata çıkmaktansa güncelleme işlemi yarım kalsın diyt break yapıyoum daha iyi hata mesajı dönüp çıkılabilir.
                                                         break;
                                                     nextAvailableTime = availableMachine.AvailableTimeList.GetNextAvailableTimeAfterTime(jobScheduleInfo.EndDate); //şu an üzerinde işlem olan iş olması gerekiyordu
-                                                    OperationOnMachine = availableMachine.SampleMachine.OperationAfterTime(nextAvailableTime.StartTime);
+                                                    OperationOnMachine = nextAvailableTime != null ? availableMachine.SampleMachine.OperationAfterTime(nextAvailableTime.StartTime) : null;
                                                 }
                                                 if (nextAvailableTime != null)
                                                     availableMachine.availableTime = nextAvailableTime.StartTime;
