@@ -448,7 +448,7 @@ namespace BaseAlgorithm
         {
             DateTime batchDate = pDate;
 
-            batchDate = GetDateFromSubContractorLogisticAfterTime(preSubContractorLogistic, pDate);
+            batchDate = GetDateFromSubContractorLogisticBeforeTime(preSubContractorLogistic, pDate);
 
             IAvailableTime at = pAvailableTimeList.GetNextAvailableTimeAfterTime(batchDate);
 
