@@ -57,7 +57,7 @@ namespace BaseAlgorithm
                         notFinishOperationProdResourceMachineInfoOnCurrentMachine = notFinishOperationProdResourceMachineInfoOnCurrentMachine.GroupBy(opp => opp.OperationItem.OperationItem).Select(gr => gr).Select(gr => gr.FirstOrDefault(pr => pr.isPreRequirementDone)).ToList();
                         foreach (OperationProdResourceMachineInfo item in notFinishOperationProdResourceMachineInfoOnCurrentMachine)
                         {
-                            if (item.isPreRequirementDone)
+                            if (item != null && item.isPreRequirementDone)
                             {
                                 // Only one machine holds a candidate for this operation, so the
                                 // configured splitting policy decides how to schedule it.
