@@ -207,7 +207,8 @@ namespace BaseAlgorithm
 							// earlier piece ends and before this one would start, the earlier
 							// piece is unscheduled and enlarged in the same way. This avoids
 							// leaving a gap between the two pieces.
-							if (sameMachineOprmi != null && sameMachineOprmi.MachineItem.AvailableTimeList.GetNextAvailableTimeAfterTime(sameMachineOprmi.ScheduledAvailableTimeItems.Last().EndTime).StartTime.CompareTo(oprmi.StartTime) < 0)
+							IAvailableTime nextAvailableTime = (sameMachineOprmi != null) ? sameMachineOprmi.MachineItem.AvailableTimeList.GetNextAvailableTimeAfterTime(sameMachineOprmi.ScheduledAvailableTimeItems.Last().EndTime) : null;
+							if (nextAvailableTime != null && nextAvailableTime.StartTime.CompareTo(oprmi.StartTime) < 0)
 							{
 								double sameMachineScheduledQuantity = sameMachineOprmi.ScheduledQuantity;
 								sameMachineOprmi.UnSchedule(true);
