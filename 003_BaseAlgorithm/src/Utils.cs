@@ -846,8 +846,8 @@ namespace BaseAlgorithm
         }
 
         /// <summary>
-        /// Machine whose next free window after the time starts earliest. The window is not
-        /// null-checked. Ties keep the earlier machine.
+        /// Machine whose next free window after the time starts earliest. Machines with no free
+        /// window after the time are skipped. Ties keep the earlier machine.
         /// </summary>
         public static IMachine GetFirstAvailableMachineAfterTime(this IMachineList pMachineList, DateTime pMinStartTime)
         {
@@ -862,7 +862,7 @@ namespace BaseAlgorithm
                     if (lAvailableTimes != null)
                     {
                         var lFirstAvailableTime = lAvailableTimes.GetNextAvailableTimeAfterTime(pMinStartTime);
-                        if (DateTime.Compare(lFirstAvailableTime.StartTime, lStartDate) == -1)
+                        if (lFirstAvailableTime != null && DateTime.Compare(lFirstAvailableTime.StartTime, lStartDate) == -1)
                         {
                             lStartDate = lFirstAvailableTime.StartTime;
                             lSelectedMachine = lMachine;
@@ -922,9 +922,9 @@ namespace BaseAlgorithm
                             }
 
                             StartDate = lAvailableEndTime;
-                            // The saved piece uses the full window bounds even when only part of
-                            // the window was used. StartDate, however, moves to the cut end.
-                            AddNewScheduleInfo(JobOperation, Machine.Code, ProdResourceSetNo, lFirstAvailableTime.StartTime, lFirstAvailableTime.EndTime, 0, TScheduleInfoType.sitSetupTime);
+                            // The saved piece uses only the part of the window that was used,
+                            // and StartDate moves to the cut end.
+                            AddNewScheduleInfo(JobOperation, Machine.Code, ProdResourceSetNo, lAvailableStartTime, lAvailableEndTime, 0, TScheduleInfoType.sitSetupTime);
 
                         }
                         else
@@ -959,8 +959,8 @@ namespace BaseAlgorithm
                             JobOperation,
                             Machine.Code,
                             ProdResourceSetNo,
-                            lFirstAvailableTime.StartTime,
-                            lFirstAvailableTime.EndTime,
+                            lAvailableStartTime,
+                            lAvailableEndTime,
                             (JobOperation.OperationQuantity * (lAvailableEndTime - lAvailableStartTime).TotalMilliseconds) / TotalOperationRunTime,
                             TScheduleInfoType.sitSchedule);
                     }
@@ -2503,8 +2503,8 @@ namespace BaseAlgorithm
                                             qCandidateQuantitiy -= QuantityToNextOperationAsQuUnit1;
                                         }
                                         // The remainder after whole lots is emitted only when the
-                                        // loop is on the final list entry.
-                                        if (i == lJSIList.JobScheduleInfoCount - 1 && CompareValue(qCandidateQuantitiy, 0) == 1)
+                                        // loop is on the final matching piece.
+                                        if (IsLastLotPieceOnMachine(lJSIList, i, activeJobOperationMachine.Code) && CompareValue(qCandidateQuantitiy, 0) == 1)
                                         {
                                             #region foreach tanımlamasları son ekleme işlemleri ve son kez cjulistesine ekleme işlemi
                                             lCandidateUsage = new CandidateUsageClass(activeJob, activeJobOperation, activeJobOperationMachine.Code, jsiI.UsingProcessorCount);
@@ -2555,6 +2555,19 @@ namespace BaseAlgorithm
             {
                 throw new BaseAlgorithmException("Normal(Single processor) makinede çizelgelenmiş işin geçiş anlarının bulunması sırasında hata", "GetLotValueListForSingleMachine", err);
             }
+        }
+
+        private static Boolean IsLastLotPieceOnMachine(IJobScheduleInfoList list, int index, String machineCode)
+        {
+            for (int k = index + 1; k < list.JobScheduleInfoCount; k++)
+            {
+                var jsi = list.GetScheduleInfo(k);
+                if (jsi != null && jsi.MachineCode == machineCode && jsi.ScheduleInfoType == TScheduleInfoType.sitSchedule && !jsi.IsUAKRecord)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private static void AddUakUsableQuantityAsCandidateItems(List<CandidateUsageClass> cjuList, IJob activeJob, IOperation activeJobOperation)
