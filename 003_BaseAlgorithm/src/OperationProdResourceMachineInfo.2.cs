@@ -96,7 +96,7 @@ namespace BaseAlgorithm
                 while (addedTime < RunTimeAsMilliSecond)
                 {
                     AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                    if (avtItem != null)
+                    if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                     {
                         if (retVal.Count > 0)
                         {
@@ -391,7 +391,7 @@ namespace BaseAlgorithm
             while (addedTime < RunTimeAsMilliSecond)
             {
                 AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     if (retVal.Count > 0)
                     {
@@ -446,7 +446,7 @@ namespace BaseAlgorithm
             while (addedTime < RunTimeAsMilliSecond)
             {
                 AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     addedTime += avtItem.TotalMilliSeconds;
                     retVal.Add(avtItem);
@@ -528,7 +528,7 @@ namespace BaseAlgorithm
                 addedTime = 0;
 
                 AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     addedTime += avtItem.TotalMilliSeconds;
                     totalPercentage += avtItem.Percentage;
@@ -562,7 +562,7 @@ namespace BaseAlgorithm
                         // Continuation windows chain from the previous window's end, not from
                         // CurTime. They are marked as continued and carry the same load quantity.
                         avtItem = IntersectAvailableTimeOfMachineAndProdResources(avtItem.EndTime, ScheduleInfoType);
-                        if (avtItem != null)
+                        if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                         {
                             addedTime += avtItem.TotalMilliSeconds;
                             retVal.Add(avtItem);
@@ -656,7 +656,7 @@ namespace BaseAlgorithm
             while (addedTime < RunTimeAsMilliSecond)
             {
                 AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     addedTime += avtItem.TotalMilliSeconds;
                     retVal.Add(avtItem);
@@ -702,7 +702,7 @@ namespace BaseAlgorithm
             while (addedTime < RunTimeAsMilliSecond)
             {
                 AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     addedTime += avtItem.TotalMilliSeconds;
                     retVal.Add(avtItem);
@@ -755,7 +755,7 @@ namespace BaseAlgorithm
                 addedTime = 0;
 
                 AvailableTimeClass avtItem = IntersectAvailableTimeOfMachineAndProdResources(CurTime, ScheduleInfoType);
-                if (avtItem != null)
+                if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                 {
                     // Opens a boiler run at the first window. Its start is reset below in case the
                     // window changes, and its end is set after the load is placed.
@@ -797,7 +797,7 @@ namespace BaseAlgorithm
                     {
                         avtItem = IntersectAvailableTimeOfMachineAndProdResources(avtItem.EndTime, ScheduleInfoType);
 
-                        if (avtItem != null)
+                        if (avtItem != null && avtItem.TotalMilliSeconds > 0)
                         {
                             avtItem.Quantity = QuantityN;
                             avtItem.ContinuedJobScheduleInfo = true;

@@ -1,4 +1,8 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
+using Netsis.Schedule;
+using ScheduleAlgorithmBridge;
 using ScheduleDataModel;
 using ScheduleEngine;
 using Xunit;
@@ -91,6 +95,20 @@ namespace ScheduleAlgorithm.Tests
 
             Assert.Equal("101 05 08:00-05 12:00, 101 05 13:00-05 14:00", Engine.Pieces(data, "LONG", "TURN"));
             Assert.Equal("102 05 14:00-05 16:00, 102 07 08:00-07 16:00", Engine.Pieces(data, "LONG", "MILL"));
+        }
+
+        [Fact]
+        public void AJobThatOutrunsTheMachinesLastFreeTimeFailsTheRunInsteadOfHanging()
+        {
+            ScheduleData data = Engine.Load(@"{ 'StartDate': '2026-03-02T08:00:00', 'EndDate': '2026-03-06T00:00:00',
+                'Machines': [ { 'Code': '101', 'Shifts': [ { 'Start': '08:00', 'End': '16:00' } ], 'Off': [ { 'Start': '2026-03-04T00:00:00', 'End': '2036-01-01T00:00:00' } ] } ],
+                'Jobs': [ { 'Number': 'L', 'Item': 'A', 'Quantity': 1, 'DeliveryDate': '2026-03-03T17:00:00',
+                  'Operations': [ { 'Code': 'TURN', 'Machines': [ { 'Machine': '101', 'RunTime': 20, 'RunTimeUnit': 'tuHour' } ] } ] } ] }");
+            ScheduleOptionList options = Engine.Options("BaseAlgorithm", data).WithChosenValues(data.Options);
+            string profile;
+
+            Task run = Task.Run(() => Assert.Throws<BaseAlgorithmException>(() => new BridgeClass().ExecuteAlgoritm(Engine.AlgorithmDir, "BaseAlgorithm", data, options.AsComObject(), out profile)));
+            Assert.True(run.Wait(TimeSpan.FromMinutes(1)));
         }
 
         [Fact]
