@@ -327,7 +327,7 @@ namespace BaseAlgorithm
                 while (calculatedRunTimeAsMilliSecond < RunTimeAsMilliSecond)
                 {
                     AvailableTimeClass atc = IntersectAvailableTimeOfMachineAndProdResources(_BaseTime, ScheduleInfoType);
-                    if (atc != null)
+                    if (atc != null && atc.EndTime > _BaseTime)
                     {
                         calculatedRunTimeAsMilliSecond += atc.TotalMilliSeconds;
                         AvailableTimeItems.Add(atc);
@@ -382,7 +382,7 @@ namespace BaseAlgorithm
                 while (_BaseTime < EndTime)
                 {
                     AvailableTimeClass atc = IntersectAvailableTimeOfMachineAndProdResources(_BaseTime, ScheduleInfoType);
-                    if (atc != null)
+                    if (atc != null && atc.EndTime > _BaseTime)
                     {
                         // A slot that starts at or after the end time is not added, but the base
                         // time still moves to its end, which ends the loop.
