@@ -609,7 +609,7 @@ namespace BaseAlgorithm
                 {
                     availableTimeItem = IntersectAvailableTimeOfMachineAndProdResources(CurrentStartTime, ScheduleInfoType);
 
-                    if (availableTimeItem != null)
+                    if (availableTimeItem != null && availableTimeItem.TotalMilliSeconds > 0)
                     {
                         // Kesintisizlik var mı diye bakılıyor.
                     
