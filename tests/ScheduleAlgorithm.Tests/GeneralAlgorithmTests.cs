@@ -98,7 +98,7 @@ namespace ScheduleAlgorithm.Tests
         }
 
         [Fact]
-        public void AJobThatOutrunsTheMachinesLastFreeTimeFailsTheRunInsteadOfHanging()
+        public async Task AJobThatOutrunsTheMachinesLastFreeTimeFailsTheRunInsteadOfHanging()
         {
             ScheduleData data = Engine.Load(@"{ 'StartDate': '2026-03-02T08:00:00', 'EndDate': '2026-03-06T00:00:00',
                 'Machines': [ { 'Code': '101', 'Shifts': [ { 'Start': '08:00', 'End': '16:00' } ], 'Off': [ { 'Start': '2026-03-04T00:00:00', 'End': '2036-01-01T00:00:00' } ] } ],
@@ -108,7 +108,8 @@ namespace ScheduleAlgorithm.Tests
             string profile;
 
             Task run = Task.Run(() => Assert.Throws<BaseAlgorithmException>(() => new BridgeClass().ExecuteAlgoritm(Engine.AlgorithmDir, "BaseAlgorithm", data, options.AsComObject(), out profile)));
-            Assert.True(run.Wait(TimeSpan.FromMinutes(1)));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromMinutes(1))));
+            await run;
         }
 
         [Fact]
