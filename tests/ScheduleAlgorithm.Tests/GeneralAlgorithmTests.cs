@@ -10,7 +10,7 @@ using Xunit;
 namespace ScheduleAlgorithm.Tests
 {
     /// <summary>
-    /// The general algorithm (part 003) through the bridge, on the stand-in engine.
+    /// The general algorithm (BaseAlgorithm) through the bridge, on the stand-in engine.
     /// </summary>
     public class GeneralAlgorithmTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace ScheduleAlgorithm.Tests
 {
     /// <summary>
-    /// The injection algorithm (part 002) through the bridge, on the stand-in engine: two jobs due
+    /// The injection algorithm (Algorithm) through the bridge, on the stand-in engine: two jobs due
     /// at the same time on two machines, both run by one operator.
     /// </summary>
     public class InjectionAlgorithmTests
