@@ -292,8 +292,8 @@ namespace BaseAlgorithm
 					{
 						if (!item.JustForSetupTime)
 						{
-							// The per-item count is reset to its base value first, because line
-							// 289 multiplies it by the worker count. Without the reset, repeated
+							// The per-item count is reset to its base value first, because it is
+							// multiplied by the worker count below. Without the reset, repeated
 							// recursion would compound the multiplication.
 							item.ResetRequiredProdResourceCount();
 
@@ -455,7 +455,7 @@ namespace BaseAlgorithm
 					Dictionary<PreRequirementInfo, List<CandidateUsageClass>> candJobUsageCopy = new Dictionary<PreRequirementInfo, List<CandidateUsageClass>>();
 
 					// Each attempt works on a fresh copy of the candidate dictionary, so entries
-					// removed at line 461 do not leak into a retry.
+					// removed in the loop below do not leak into a retry.
 					ClonePreReqCadideJobUsageDic(candJobUsageCopy, preReqCandidaJobUsageDic_);
 					while (Utils.CompareValue(procQuantity_left, 0) != 0)
 					{
