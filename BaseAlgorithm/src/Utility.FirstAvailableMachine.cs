@@ -202,7 +202,7 @@ namespace BaseAlgorithm
                 ProfilerStart("OrderListAndSelectFirstAvailableMachineCode");
                 OperationProdResourceMachineInfo firstAvailableMachineAndOpResourceInfo = SortOperationProdResourceMachineInfoListAndGetFirst(OperationProdResourceMachineInfoList
                     .GroupBy(c => c.Operation).ToList().Select(grp => new { FirstOprmi = grp.OrderBy(x => x.GetPriorityOrderValue(grp)).FirstOrDefault() }).ToList().Select(x => x.FirstOprmi).ToList()
-                    .GroupBy(c => GetGroupByForRobotOrNot(c)).ToList().Select(grp => new { FirstOprmi = GetFirstIt(grp) }).ToList().Select(x => x.FirstOprmi).ToList());                        //findingFirstMachinePriority kısmındaki bütün kriterlere göre sıradaki operasyon-kaynak Oprmi nesnesi.
+                    .GroupBy(c => GetGroupByForRobotOrNot(c)).ToList().Select(grp => new { FirstOprmi = GetRobotWithLargestProductGroupOrFirst(grp) }).ToList().Select(x => x.FirstOprmi).ToList());                        //findingFirstMachinePriority kısmındaki bütün kriterlere göre sıradaki operasyon-kaynak Oprmi nesnesi.
 
                 return firstAvailableMachineAndOpResourceInfo == null ? "0" : firstAvailableMachineAndOpResourceInfo.MachineItem.Machine.Code;
             }
@@ -224,7 +224,7 @@ namespace BaseAlgorithm
                 return 1;
         }
 
-        private static OperationProdResourceMachineInfo GetFirstIt(IGrouping<int, OperationProdResourceMachineInfo> grp)
+        private static OperationProdResourceMachineInfo GetRobotWithLargestProductGroupOrFirst(IGrouping<int, OperationProdResourceMachineInfo> grp)
         {
             var firstIt = grp.Where(x => x.MachineItem.Machine.Type == TMachineType.mtRobot && x.RobotProductGroupList.Count > 0).OrderByDescending(x => x.RobotProductGroupList.Max(y => y.OprmiList.Count())).FirstOrDefault();
             if (firstIt == null)

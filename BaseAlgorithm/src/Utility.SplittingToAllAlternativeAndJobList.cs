@@ -57,7 +57,7 @@ namespace BaseAlgorithm
 							// first-availability among all alternatives, multiplied by its rate.
 							// This lets machines that free up early fill the gap until the last
 							// one joins.
-							double capacity = recursiveFunc(maxAvailableTime, firstOprmi.MachineItem.AvailableTimeList, availableTime) * rate;
+							double capacity = SumAvailableMillisecondsUntil(maxAvailableTime, firstOprmi.MachineItem.AvailableTimeList, availableTime) * rate;
 							totalCapacity += capacity;
 							machineCapacityDic.Add(machineEntry.Value, capacity);
 							// Stop adding machines once the summed capacity reaches the quantity.
@@ -300,7 +300,7 @@ namespace BaseAlgorithm
 		/// and going up to pMaxStartDateofAlternativeMachines. It recurses once per free interval,
 		/// and stops when an interval reaches the limit or no next interval exists.
 		/// </summary>
-		private static double recursiveFunc(DateTime pMaxStartDateofAlternativeMachines, IAvailableTimeList pAvailableTimeList, IAvailableTime pAvt)
+		private static double SumAvailableMillisecondsUntil(DateTime pMaxStartDateofAlternativeMachines, IAvailableTimeList pAvailableTimeList, IAvailableTime pAvt)
 		{
 			double totalMilliseconds = 0;
 			if (pAvt.EndTime >= pMaxStartDateofAlternativeMachines)
@@ -318,11 +318,11 @@ namespace BaseAlgorithm
 			}
 			catch (Exception e)
 			{
-				throw new BaseAlgorithmException("Makine için " + pAvt.EndTime.ToString() + " zamanından sonraki uygun zamanın bulunması işleminde hata", "recursiveFunc", e);
+				throw new BaseAlgorithmException("Makine için " + pAvt.EndTime.ToString() + " zamanından sonraki uygun zamanın bulunması işleminde hata", "SumAvailableMillisecondsUntil", e);
 			}
 			if (pAvt != null)
 			{
-				totalMilliseconds += recursiveFunc(pMaxStartDateofAlternativeMachines, pAvailableTimeList, pAvt);
+				totalMilliseconds += SumAvailableMillisecondsUntil(pMaxStartDateofAlternativeMachines, pAvailableTimeList, pAvt);
 			}
 			return totalMilliseconds;
 		}

@@ -737,7 +737,7 @@ namespace BaseAlgorithm
             OperationProdResourceMachineInfo tmpFirst = pOperationProdResourceMachineInfoList.First();
             if (tmpFirst != null)
             {
-                return pOperationProdResourceMachineInfoList.Where(x => Dooo(x, tmpFirst)).ToList();
+                return pOperationProdResourceMachineInfoList.Where(x => HasSameSortValues(x, tmpFirst)).ToList();
             }
             return pOperationProdResourceMachineInfoList;
         }
@@ -747,7 +747,7 @@ namespace BaseAlgorithm
         /// of each type are compared element by element until one differs or the shorter list runs
         /// out.
         /// </summary>
-        private static bool Dooo(OperationProdResourceMachineInfo x, OperationProdResourceMachineInfo tmpFirst)
+        private static bool HasSameSortValues(OperationProdResourceMachineInfo x, OperationProdResourceMachineInfo tmpFirst)
         {
             var tmpLnk = true;
             foreach (TAlgorithmSortType item in Utility.AlgorithmSortTypeList)

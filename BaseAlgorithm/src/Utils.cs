@@ -2135,7 +2135,7 @@ namespace BaseAlgorithm
         /// Portion on the same machine with the same start whose quantity is at most the consumed
         /// quantity.
         /// </summary>
-        private static CandidateUsageClass find(List<CandidateUsageClass> cjuListResult, IConsumingJob consumingJob)
+        private static CandidateUsageClass FindPortionOfConsumingJob(List<CandidateUsageClass> cjuListResult, IConsumingJob consumingJob)
         {
             return cjuListResult.FirstOrDefault(lvalue => consumingJob.MachineCode == lvalue.MachineCode &&
                                                                             System.DateTime.Compare(consumingJob.StartDate, lvalue.StartDate) == 0 &&
@@ -2626,7 +2626,7 @@ namespace BaseAlgorithm
                             var consumingJob = activeJob.ConsumingJobList.GetConsumingJob(i);
                             if (consumingJob != null)
                             {
-                                var cju = find(cjuListResult, consumingJob);
+                                var cju = FindPortionOfConsumingJob(cjuListResult, consumingJob);
                                 if (cju != null)
                                 {
                                     cjuListResult.Remove(cju);

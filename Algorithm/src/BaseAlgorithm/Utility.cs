@@ -3213,7 +3213,7 @@ namespace BaseAlgorithm
                 return 0;
         }
 
-        private static double recursiveFunc(DateTime pMaxStartDateofAlternativeMachines, IAvailableTimeList pAvailableTimeList, IAvailableTime pAvt)
+        private static double SumAvailableMillisecondsUntil(DateTime pMaxStartDateofAlternativeMachines, IAvailableTimeList pAvailableTimeList, IAvailableTime pAvt)
         {
             double bm = 0;
             if (pAvt.EndTime >= pMaxStartDateofAlternativeMachines)
@@ -3231,12 +3231,12 @@ namespace BaseAlgorithm
             }
             catch (Exception ex)
             {
-                throw new BaseAlgorithmException("Makine için " + pAvt.EndTime.ToString() + " zamanından sonraki uygun zamanın bulunması işleminde hata", "recursiveFunc", ex);
+                throw new BaseAlgorithmException("Makine için " + pAvt.EndTime.ToString() + " zamanından sonraki uygun zamanın bulunması işleminde hata", "SumAvailableMillisecondsUntil", ex);
             }
             if (pAvt != null)
             {
                 pAvt = pAvailableTimeList.GetNextAvailableTimeAfterTime(pAvt.EndTime);
-                bm += recursiveFunc(pMaxStartDateofAlternativeMachines, pAvailableTimeList, pAvt);
+                bm += SumAvailableMillisecondsUntil(pMaxStartDateofAlternativeMachines, pAvailableTimeList, pAvt);
             }
             return bm;
         }

@@ -1311,7 +1311,7 @@ namespace BaseAlgorithm
         /// <summary>
         /// Tüketen işe karşılık gelen lot değerini bulur
         /// </summary>
-        private static CandidateUsageClass find(List<CandidateUsageClass> cjuListResult, IConsumingJob consumingJob)
+        private static CandidateUsageClass FindPortionOfConsumingJob(List<CandidateUsageClass> cjuListResult, IConsumingJob consumingJob)
         {
             // A match needs the same machine and start time, and a consumed quantity at least as
             // large as the lot.
@@ -1741,7 +1741,7 @@ namespace BaseAlgorithm
                         IConsumingJob consumingJob = activeJob.ConsumingJobList.GetConsumingJob(i);
                         if (consumingJob != null)
                         {
-                            CandidateUsageClass candidateUsage = find(cjuListResult, consumingJob);
+                            CandidateUsageClass candidateUsage = FindPortionOfConsumingJob(cjuListResult, consumingJob);
                             if (candidateUsage != null)
                             {
                                 // An exact match on machine, start and a covering quantity removes
