@@ -399,9 +399,7 @@ namespace BaseAlgorithm
                 else
                 {
                     muMachine.AddOperationProdResourceMachineInfoList(job, operation, machine);
-                    // The casts to object force a reference comparison and bypass any overloaded
-                    // equality operator.
-                    operation.siblingOprmiList.AddRange(muMachine.OperationProdResourceMachineInfos.Where(x => (object)x.OperationItem == (object)operation).ToList());
+                    operation.siblingOprmiList.AddRange(muMachine.OperationProdResourceMachineInfos.Where(x => x.OperationItem == operation).ToList());
 
                 }
 

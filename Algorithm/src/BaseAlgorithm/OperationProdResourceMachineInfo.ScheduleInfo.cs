@@ -512,7 +512,7 @@ namespace BaseAlgorithm
                     // The operation is matched by reference to its item, and the one before it in
                     // the job's list supplies the material. The first operation has index 0 and is
                     // handled by the other branch.
-                    Operation opr = this.Job.OperationList.FirstOrDefault(y => (object)y.OperationItem == Operation);
+                    Operation opr = this.Job.OperationList.FirstOrDefault(y => y.OperationItem == Operation);
 
                     if (opr != null)
                     {
