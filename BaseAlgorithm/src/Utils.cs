@@ -213,7 +213,7 @@ namespace BaseAlgorithm
         /// </summary>
         public static Double ConvertTimeToMilliSecond(Double Time, TTimeUnit TimeUnit)
         {
-            return Math.Round((ConvertTimeToSecond(Time, TimeUnit) * 1000));
+            return Math.Round((ConvertTimeToSecond(Time, TimeUnit) * Utility.MSecsPerSec));
         }
         public static Double ConvertTimeTo(Double Time, TTimeUnit fromTimeUnit, TTimeUnit toTimeUnit)
         {

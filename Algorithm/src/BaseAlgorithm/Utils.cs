@@ -267,7 +267,7 @@ namespace BaseAlgorithm
         {
             // The result is rounded to whole milliseconds, so durations below half a millisecond
             // become 0. Example: 1.5 minutes gives 90 s, which is 90000 ms.
-            return Math.Round(ConvertTimeToSecond(Time, TimeUnit) * 1000);
+            return Math.Round(ConvertTimeToSecond(Time, TimeUnit) * Utility.MSecsPerSec);
         }
 
         /// <summary>
