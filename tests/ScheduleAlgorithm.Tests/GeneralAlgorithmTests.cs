@@ -158,6 +158,18 @@ namespace ScheduleAlgorithm.Tests
         }
 
         [Fact]
+        public void AResourceInTwoPairsIsCountedOnlyForTheCandidateThatTakesItTwice()
+        {
+            ScheduleData data = Engine.Run("BaseAlgorithm", "{" + Machines + @", 'Options': { 'Kaynaklar': 'E' },
+                'ProdResources': [ { 'Code': 'R' }, { 'Code': 'X' } ],
+                'Jobs': [ { 'Number': 'J', 'Item': 'A', 'Quantity': 1, 'DeliveryDate': '2026-01-09T12:00:00',
+                  'Operations': [ { 'Code': 'OP', 'Machines': [ { 'Machine': '102', 'RunTime': 60, 'RunTimeUnit': 'tuMinute' } ],
+                    'ProdResourceSets': [ { 'SetNo': 1, 'Pairs': [ { 'Resources': [ 'R' ] }, { 'Resources': [ 'R', 'X' ] } ] } ] } ] } ] }");
+
+            Assert.Equal("102 05 08:00-05 09:00", Engine.Pieces(data, "J", "OP"));
+        }
+
+        [Fact]
         public void AMachineParkedUntilItsJobsMayStartIsWokenWhenNoOtherIsLeft()
         {
             string jobs = string.Join(", ", new[] { "1", "2", "3" }.Select(n => "{ 'Number': 'P-" + n + "', 'Item': 'A', 'Quantity': 10, 'DeliveryDate': '2026-03-0" + (3 + int.Parse(n)) + @"T12:00:00',

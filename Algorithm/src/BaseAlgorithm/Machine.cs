@@ -653,9 +653,11 @@ namespace BaseAlgorithm
 
                                 foreach (ProdResourceClass pr in list3)
                                 {
+                                    // The items are shared with the earlier candidate and its
+                                    // siblings, so a repeated code gets a new item of its own.
                                     ProdResourceClass tmpPrClass = TmpOprmiItem.ProdResourceItems.FirstOrDefault(x => x.ProdResourceCode == pr.ProdResourceCode);
                                     if (tmpPrClass != null)
-                                        tmpPrClass.SetRequiredProdResourceCount((tmpPrClass.RequiredProdResourceCount + 1), true);
+                                        TmpOprmiItem.ProdResourceItems[TmpOprmiItem.ProdResourceItems.IndexOf(tmpPrClass)] = new ProdResourceClass(tmpPrClass.ProdResource, tmpPrClass.RequiredProdResourceCount + 1, tmpPrClass.LifetimeConsumption, tmpPrClass.Priority, tmpPrClass.SetNo, tmpPrClass.JustForSetupTime);
                                     else
                                         TmpOprmiItem.AddToProdResourceItems(pr);
 
