@@ -380,6 +380,8 @@ namespace BaseAlgorithm
                                                 // subset per non-null detail.
                                                 rpgListList.Clear();
                                                 rpgListList.AddRange(newLoD);
+                                                if (rpgListList.Count == 0)
+                                                    break;
                                             }
                                         }
                                         foreach (var tmpRpgList in rpgListList)
@@ -486,10 +488,11 @@ namespace BaseAlgorithm
         private static IEnumerable Combinations2<T>(IEnumerable<T> elements, int k)
         {
             int elementsCount = elements.Count();
-            // The indices start all at zero rather than at 0..k-1. NextCombination's first call
-            // bumps the last slot and the others keep zero, so for k=2 the first subset is (0,1).
-            // For k>=3 the first subsets come from non-ascending seeds, e.g. (0,0,1).
+            // The indices start at 0..k-1 with the last slot one lower, so that NextCombination's
+            // first call bumps it and the first subset is (0,1,...,k-1).
             int[] k_combIndices = new int[k];
+            for (int i = 0; i < k; i++)
+                k_combIndices[i] = i < k - 1 ? i : i - 1;
             while (NextCombination(k_combIndices, elementsCount, k))
             {
                 IEnumerable<T> combinations = null;

@@ -170,6 +170,24 @@ namespace ScheduleAlgorithm.Tests
         }
 
         [Fact]
+        public void ARobotRunsAProductSetInTurnOnlyWhenEachDetailHasAJob()
+        {
+            string input = @"{ 'StartDate': '2026-03-02T08:00:00', 'EndDate': '2026-04-02T00:00:00', 'Options': { 'SiralamaKriteri': 'alEDD' },
+                'Machines': [ { 'Code': '801', 'Type': 'mtRobot', 'Shifts': [ { 'Start': '08:00', 'End': '16:00' } ],
+                  'RobotProductSets': [ { 'Details': [ { 'ProductValue': 'A', 'ConfigCode': '', 'ProductionQuantity': 1 }, {0} { 'ProductValue': 'B', 'ConfigCode': '', 'ProductionQuantity': 1 } ] } ] } ],
+                'Jobs': [ { 'Number': 'JA', 'Item': 'A', 'Quantity': 2, 'DeliveryDate': '2026-03-03T12:00:00', 'Operations': [ { 'Code': 'OP', 'Machines': [ { 'Machine': '801', 'RunTime': 30, 'RunTimeUnit': 'tuMinute' } ] } ] },
+                          { 'Number': 'JB', 'Item': 'B', 'Quantity': 2, 'DeliveryDate': '2026-03-04T12:00:00', 'Operations': [ { 'Code': 'OP', 'Machines': [ { 'Machine': '801', 'RunTime': 30, 'RunTimeUnit': 'tuMinute' } ] } ] } ] }";
+
+            ScheduleData data = Engine.Run("BaseAlgorithm", input.Replace("{0}", ""));
+            Assert.Equal("801 02 08:00-02 08:30, 801 02 09:00-02 09:30", Engine.Pieces(data, "JA", "OP"));
+            Assert.Equal("801 02 08:30-02 09:00, 801 02 09:30-02 10:00", Engine.Pieces(data, "JB", "OP"));
+
+            data = Engine.Run("BaseAlgorithm", input.Replace("{0}", "{ 'ProductValue': 'C', 'ConfigCode': '', 'ProductionQuantity': 1 },"));
+            Assert.Equal("801 02 08:00-02 09:00", Engine.Pieces(data, "JA", "OP"));
+            Assert.Equal("801 02 09:00-02 10:00", Engine.Pieces(data, "JB", "OP"));
+        }
+
+        [Fact]
         public void AMachineParkedUntilItsJobsMayStartIsWokenWhenNoOtherIsLeft()
         {
             string jobs = string.Join(", ", new[] { "1", "2", "3" }.Select(n => "{ 'Number': 'P-" + n + "', 'Item': 'A', 'Quantity': 10, 'DeliveryDate': '2026-03-0" + (3 + int.Parse(n)) + @"T12:00:00',

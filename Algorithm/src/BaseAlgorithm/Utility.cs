@@ -418,7 +418,7 @@ namespace BaseAlgorithm
                                                     .ToList(), Convert.ToInt32(tmpRsd.ProductionQuantity)))
                                                 {
                                                     List<OperationProdResourceMachineInfo> oprmiList = list.Cast<OperationProdResourceMachineInfo>().ToList();
-                                                    // For the first detail with results, its picks seed
+                                                    // For the first detail, its picks seed
                                                     // the product. Later details multiply every existing
                                                     // partial set by each of their picks.
                                                     if (oprmiListListTmp.Count > 0)
@@ -438,9 +438,12 @@ namespace BaseAlgorithm
                                                 }
                                                 // After this step the accumulator holds only the
                                                 // sets extended by this detail. If this detail
-                                                // matched nothing, the accumulator becomes empty.
+                                                // matched nothing, the accumulator becomes empty
+                                                // and no set is built.
                                                 oprmiListListTmp.Clear();
                                                 oprmiListListTmp.AddRange(listListOprmiTmp);
+                                                if (oprmiListListTmp.Count == 0)
+                                                    break;
                                             }
                                         }
 
