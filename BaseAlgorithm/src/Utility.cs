@@ -248,6 +248,11 @@ namespace BaseAlgorithm
                                             prev.EndTime = curr.EndTime; //available ve start-end times
                                             prev.EndDateForAvailability = curr.EndDateForAvailability;
                                         }
+                                        else
+                                        {
+                                            prev.EndTime = curr.EndTime;
+                                            prev.EndDateForAvailability = curr.EndDateForAvailability;
+                                        }
                                     }
 
                                     prev.Quantity = prev.Quantity + curr.Quantity;

@@ -275,6 +275,11 @@ namespace BaseAlgorithm
                                             avtPrev.EndTime = avtCurrent.EndTime;
                                             avtPrev.EndDateForAvailability = avtCurrent.EndDateForAvailability;
                                         }
+                                        else
+                                        {
+                                            avtPrev.EndTime = avtCurrent.EndTime;
+                                            avtPrev.EndDateForAvailability = avtCurrent.EndDateForAvailability;
+                                        }
                                         avtPrev.Quantity = avtPrev.Quantity + avtCurrent.Quantity;
 
                                         // Removing the current slice and stepping p back keeps the
